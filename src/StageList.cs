@@ -1,0 +1,65 @@
+using UnityEngine;
+
+public class StageList : MonoBehaviourSingleton<StageList>
+{
+
+    [SerializeField]
+    private GameObject[] stageList;
+    
+    private StageInfo selectStage;
+
+    // Use this for initialization
+    void Start()
+    {
+        ClearStage();
+    }
+	
+	// Update is called once per frame
+	void Update ()
+    {
+	
+	}
+
+
+    public bool IsStageInfo(int stageNo)
+    {
+        if(stageNo <= 0 || stageNo > stageList.Length)
+        {
+            return false;
+        }
+
+        return  true;
+    }
+
+
+    public StageInfo LoadStage(int stageNo)
+    {
+        for (int i = 0; i < this.transform.childCount; i++)
+        {
+            GameObject.Destroy(this.transform.GetChild(i).gameObject);
+        }
+
+        GameObject obj = GameObject.Instantiate(stageList[stageNo - 1]);
+        obj.transform.parent = this.transform;
+        obj.transform.localPosition = Vector3.zero;
+        obj.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        obj.SetActive(true);
+
+        this.selectStage = obj.GetComponent<StageInfo>();
+
+        return obj.GetComponent<StageInfo>();
+    }
+
+    public StageInfo GetCurrentStage()
+    {
+        return this.selectStage;
+    }
+
+    public void ClearStage()
+    {
+        for (int i = 0; i < this.transform.childCount; i++)
+        {
+            GameObject.Destroy(this.transform.GetChild(i).gameObject);
+        }
+    }
+}

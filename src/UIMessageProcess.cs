@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIMessage
+{
+    public UIMessageDefine messageID;
+    public int param1;
+    public int param2;
+    public int param3;
+    public int param4;
+}
+
+public class UIMessageProcess : Immortal<UIMessageProcess>
+{
+    public delegate void OnMessage(UIMessage message);
+
+    List<OnMessage> listenerList = new List<OnMessage>();
+
+    public void AddListener(OnMessage func)
+    {
+        listenerList.Add(func);
+    }
+
+    public void RemoveListener(OnMessage func)
+    {
+        listenerList.Remove(func);
+    }
+
+    public void ProcessMessage(UIMessage message)
+    {
+        for (int i = 0; i < listenerList.Count; i++)
+            listenerList[i](message);
+    }
+
+}
