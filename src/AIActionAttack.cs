@@ -23,7 +23,7 @@ public class AIActionAttack : AIActionBase
     //--------------------------------------------------------------------------            
     public override bool Run()
     {
-        if(character.GetCurrentState == PlayCharacter.CharacterState.idle || 
+        if(character.GetCurrentState == PlayCharacter.CharacterState.stand || 
             character.GetCurrentState == PlayCharacter.CharacterState.move)
         {
             if(target != null)

@@ -25,7 +25,7 @@ public class AIActionRunaway : AIActionBase
     //--------------------------------------------------------------------------
     public override bool Run()
     {
-        if(character.GetCurrentState == PlayCharacter.CharacterState.idle || 
+        if(character.GetCurrentState == PlayCharacter.CharacterState.stand || 
             character.GetCurrentState == PlayCharacter.CharacterState.move)
         {
             if(target != null)

@@ -110,7 +110,7 @@ public class AICharacterPlayer : AICharacter
             if (enable == true)
             {
                 waitAttackTime += delta;
-                if(myCharacter.GetCurrentState != PlayCharacter.CharacterState.normal && myCharacter.GetCurrentState != PlayCharacter.CharacterState.move)
+                if(myCharacter.GetCurrentState != PlayCharacter.CharacterState.stand && myCharacter.GetCurrentState != PlayCharacter.CharacterState.move)
                 {
                     continue;
                 }
@@ -211,7 +211,7 @@ public class AICharacterPlayer : AICharacter
 
             if (selectActionScore[index].type == AIActionType.Attack)
             {
-                if(myCharacter.GetTeamSide != TeamType.Player)
+                if(myCharacter.GetTeamSide != PlayerID.blue)
                 {
                     actionRunList[2].SetTarget(findTarget.character.gameObject);
                     attackNow = actionRunList[2].Run();
@@ -222,7 +222,7 @@ public class AICharacterPlayer : AICharacter
             }
             else if (selectActionScore[index].type == AIActionType.Stand)
             {
-                if (myCharacter.GetTeamSide != TeamType.Player)
+                if (myCharacter.GetTeamSide != PlayerID.blue)
                 {
                     actionRunList[0].Run();
                 }
@@ -233,7 +233,7 @@ public class AICharacterPlayer : AICharacter
             }
             else if (selectActionScore[index].type == AIActionType.Move)
             {
-                if (myCharacter.GetTeamSide != TeamType.Player)
+                if (myCharacter.GetTeamSide != PlayerID.blue)
                 {
                     var nearestGem = GamePlayManager.instance.GetNearestGem(myCharacter.transform.position);
                     if (nearestGem != null)
@@ -254,7 +254,7 @@ public class AICharacterPlayer : AICharacter
             }
             else if (selectActionScore[index].type == AIActionType.RunAway)
             {
-                if (myCharacter.GetTeamSide != TeamType.Player)
+                if (myCharacter.GetTeamSide != PlayerID.blue)
                 {
                     actionRunList[4].SetTarget(findTarget.character.gameObject);
                     actionRunList[4].Run();
@@ -267,7 +267,7 @@ public class AICharacterPlayer : AICharacter
         }
         else
         {
-            if (myCharacter.GetTeamSide != TeamType.Player)
+            if (myCharacter.GetTeamSide != PlayerID.blue)
             {
                 var nearestGem = GamePlayManager.instance.GetNearestGem(myCharacter.transform.position);
                 if(nearestGem != null)

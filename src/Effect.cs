@@ -35,7 +35,7 @@ public class Effect : MonoBehaviour
         effectType = type;
     }
 
-    public void StartPlay(bool destroyAuto)
+    public void StartPlay(bool destroyAuto = true)
     {
         var playDuring = 0.0f;
         for (int i = 0; i < transform.childCount; i++)

@@ -1,8 +1,6 @@
-using sw;
 using System.Collections;
 using Firebase.Analytics;
 using UnityEngine;
-using Development.Script;
 using GoogleMobileAds.Api;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;

@@ -754,7 +754,7 @@ public class PlayCharacter : MonoBehaviour {
 		}
 		while (true);
 
-		if(item.GetItemType == DropItem.DropItemType.gem) {
+		if(item.GetItemType == PlayItemType.gem) {
 			++currentGemItemCount;
 			MonoBehaviourSingleton<UIManager>.instance.SetGemAmount(team, playerIndex, currentGemItemCount);
 		}

@@ -117,7 +117,7 @@ public class UIScrollItem_Character : MonoBehaviour
     public void OnSelect()
     {
         UIMessage message = new UIMessage();
-        message.messageID = UIMessageDefine.SelectCharacter;
+        message.messageID = UIMessageDefine.CharacterSelect;
         message.param1 = slotIndex;
         if (isMine == false)
             message.param2 = 1; // 언락 되지 않은 캐릭터

@@ -1,0 +1,7 @@
+public static class ConstDefaultValue
+{
+    public enum APIResult
+    {
+        Success = 0,
+    }
+}

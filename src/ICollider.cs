@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface ICollider
+{
+    void OnCollisionEvent(Collider collision);
+}

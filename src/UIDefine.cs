@@ -1,0 +1,12 @@
+public enum UIMessageDefine
+{
+    MyRankLoad,
+    ChangeNickName,
+    CharacterSelect,
+}
+
+public enum UIPopupOKStype
+{
+    OKOnly,
+    OKCancel,
+}
