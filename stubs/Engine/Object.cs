@@ -93,6 +93,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        internal bool dying;
 
         public GameObject() : this("New Game Object") { }
 
@@ -198,17 +199,19 @@ namespace UnityEngine
 
         internal void DestroyNow()
         {
-            if (destroyed)
+            if (destroyed || dying)
                 return;
+            Transform t = transform;
             if (activeInHierarchy)
                 foreach (Behaviour b in components.OfType<Behaviour>().Where(b => b.enabled && b.awoken))
                     Engine.Disable(b);
-            foreach (Transform child in transform.children.ToList())
+            dying = true;
+            foreach (Transform child in t.children.ToList())
                 child.gameObject.DestroyNow();
-            foreach (Component c in components.ToList())
+            foreach (Component c in components.Where(c => c != t).ToList())
                 c.DestroyNow();
-            transform.RemoveFromParent();
-            destroyed = true;
+            t.RemoveFromParent();
+            t.destroyed = destroyed = true;
             Engine.objects.Remove(this);
         }
     }
@@ -240,7 +243,7 @@ namespace UnityEngine
                 return;
             if (this is Behaviour b && b.awoken)
             {
-                if (owner.activeInHierarchy && b.enabled && !owner.destroyed)
+                if (!owner.dying && owner.activeInHierarchy && b.enabled)
                     Engine.Disable(b);
                 Messages.Call(this, "OnDestroy", null);
             }
