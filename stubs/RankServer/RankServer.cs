@@ -20,7 +20,8 @@ public class RankServer
     HttpListener listener;
 
     public int Port { get; private set; }
-    public int Season { get; set; } = 1;
+    // The season whose board the game writes now: the scene's boards are season1 (previous) and season2.
+    public int Season { get; set; } = 2;
 
     // Usage: RankServer [port]   (9999 by default, the game's Server_Test address)
     public static void Main(string[] args)
