@@ -14,10 +14,10 @@ public static partial class Scene
         Set(Root<NPCList>(), "npcList", new List<GameObject> { Model("NPC1", false) });
 
         Component ai = Root<AIConfig>();
-        Set(ai, "SurroundingArea", 14f);
+        Set(ai, "SurroundingArea", 20f);
         Set(ai, "AlertArea", 8f);
         Set(ai, "StrikeArea", 4f);
-        Set(ai, "AIList", new[] { Child(prefabs, "AIPlayer", typeof(AICharacterPlayer)), Child(prefabs, "AINPC", typeof(AICharacterNPC)) });
+        Set(ai, "AIList", new[] { PlayerAI(), NPCAI() });
 
         Component config = Root<GamePlayConfig>();
         Set(config, "gamePlayerNum", Characters);
@@ -28,6 +28,54 @@ public static partial class Scene
         Set(Root<EffectManager>(), "EffectList", new[] { EffectManager.EffectType.PlayerHit01, EffectManager.EffectType.PlayerHit02, EffectManager.EffectType.PlayerDieCloud, EffectManager.EffectType.SpawnCloud }.Select(Effect).ToArray());
         Set(Root<StageList>(), "stageList", new[] { Stage() });
         Set(Root<GamePlayManager>(), "DropItem", Gem());
+        Root<AIDebug>();
+    }
+
+    // The rivals' AI. Per action (Stand, Move, Attack, RunAway): a base score, then one added by the chosen
+    // target's state (a stronger one to flee, an even one to fight or grab gems, a weaker one to attack)
+    // and one by the own HP (normal, or at or below RunAwayHP of full: flee rather than fight).
+    static GameObject PlayerAI()
+    {
+        GameObject go = Child(prefabs, "AIPlayer", typeof(AICharacterPlayer));
+        AICharacterPlayer ai = go.GetComponent<AICharacterPlayer>();
+        int[,] action = { { 10, 0, 0 }, { 30, 0, 10 }, { 30, 10, -20 }, { 10, 0, 30 } };
+        ai.actionList = Enumerable.Range(0, 4).Select(a => new AIActionPlayer { type = (AIActionType)a, defalutScore = action[a, 0],
+            stateList = new[] { new AIStateAction { type = AIStateType.Normal, score = action[a, 1] }, new AIStateAction { type = AIStateType.Warning, score = action[a, 2] } } }).ToArray();
+        int[][] target = { new[] { 0, 10, -10, 40 }, new[] { 0, 15, 10, 0 }, new[] { 0, 0, 30, 0 } };
+        ai.targetState = Enumerable.Range(0, 3).Select(t => new AITargetAction { type = (AITargetStateType)t, scoreList = target[t] }).ToArray();
+        // point = own damage - rival damage * rival HP / own HP: below -10 flee, above 10 attack.
+        ai.TargetJudgeMin = -10f;
+        ai.TargetJudgeMax = 10f;
+        ai.RunAwayHP = 0.3f;
+        return go;
+    }
+
+    // The NPCs' AI, deciding every 0.5..1.5 s. Per action: a base score, then per decision (the nearest
+    // player within AttackRange, within TargetRange, own HP low) and per state (no player in range, one in
+    // range): wander or stand alone, go for a player in range and hit it up close, flee when low.
+    static GameObject NPCAI()
+    {
+        GameObject go = Child(prefabs, "AINPC", typeof(AICharacterNPC));
+        AICharacterNPC ai = go.GetComponent<AICharacterNPC>();
+        int[,] action = { { 20, 0, 0, 0, 10, 0 }, { 20, 0, 0, 0, 15, 0 }, { 10, 40, 0, -30, 0, 30 }, { 0, 0, 0, 50, 0, 0 } };
+        ai.actionList = Enumerable.Range(0, 4).Select(a => new AIAction { type = (AIActionType)a, defalutScore = action[a, 0],
+            decisionList = Enumerable.Range(0, 3).Select(d => new AIDecisionAction { type = (AIDecisionType)d, score = action[a, 1 + d] }).ToArray(),
+            stateList = Enumerable.Range(0, 2).Select(st => new AIStateAction { type = (AIStateType)st, score = action[a, 4 + st] }).ToArray() }).ToArray();
+        ai.AttackRange = 1.8f;
+        ai.TargetRange = 6f;
+        ai.TargetRangeWarning = 2f;
+        ai.RunAwayHP = 0.3f;
+        ai.DecisionTimeMin = 0.5f;
+        ai.DecisionTimeMax = 1.5f;
+        return go;
+    }
+
+    // The result pop-up's rank change plays one of these.
+    static void ResultClips(GameObject ui)
+    {
+        Animation ranking = ui.transform.Find("UI_Popup/Pop_GameResult/Ranking").GetComponent<Animation>();
+        foreach (string name in new[] { "UI_Result_Ranking_UP_01", "UI_Result_Ranking_Down_01", "UI_Result_Ranking_Stay_02" })
+            ranking.AddClip(Clip(name, 1f, false), name);
     }
 
     static AnimationClip Clip(string name, float length, bool loop, params (float time, string function)[] events)
@@ -51,19 +99,22 @@ public static partial class Scene
             model.GetComponent<Animation>().AddClip(clip, clip.name);
         Set(model.GetComponent<CharacterAnimation>(), "animList", clips);
 
-        model.GetComponent<Rigidbody>().drag = 3f;
+        // The body's trigger takes hits and thrown weapons; the solid attack box in front meets only triggers,
+        // so a dash hits a rival once (its body trigger) and not its solid root capsule too.
+        model.GetComponent<Rigidbody>().drag = 5f;
         model.GetComponent<Rigidbody>().isKinematic = true;
         CapsuleCollider capsule = model.GetComponent<CapsuleCollider>();
+        capsule.isTrigger = true;
         capsule.center = new Vector3(0, 1, 0);
         capsule.radius = 0.5f;
         capsule.height = 2f;
         GameObject hit = Child(model, "AttackCollider", typeof(PlayCharacterAttackCollider), typeof(BoxCollider));
-        hit.GetComponent<BoxCollider>().isTrigger = true;
         hit.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0.6f);
         hit.GetComponent<BoxCollider>().size = new Vector3(1.2f, 1f, 1.2f);
         PlayCharacterAttribute attribute = model.GetComponent<PlayCharacterAttribute>();
         Set(attribute, "attackCollider", hit.GetComponent<PlayCharacterAttackCollider>());
-        Set(attribute, "force", 1500f);
+        // One step's force gives 29 units/s, which drag 5 brings under the stop velocity (4) after about 5 units.
+        Set(attribute, "force", 1740f);
         if (thrower)
         {
             attribute.WeaponProjectile = Projectile();
@@ -100,7 +151,9 @@ public static partial class Scene
     static GameObject Gem()
     {
         GameObject gem = Child(prefabs, "Gem", typeof(DropItem), typeof(Rigidbody));
-        gem.GetComponent<Rigidbody>().drag = 2f;
+        // Light, so the drop's push scatters the gems about two units before drag stops them.
+        gem.GetComponent<Rigidbody>().mass = 0.05f;
+        gem.GetComponent<Rigidbody>().drag = 6f;
         GameObject trigger = Child(gem, "Trigger", typeof(CollisionEvent), typeof(SphereCollider));
         trigger.GetComponent<SphereCollider>().isTrigger = true;
         trigger.GetComponent<SphereCollider>().radius = 0.5f;

@@ -62,9 +62,12 @@ public static class Program
                 Engine.Step();
                 return "pointer " + w[1] + " at " + point + (w.Length > 4 ? " on " + w[4] + " (" + calls + " handlers)" : "");
             case "type":
-                Find(w[1]).GetComponent<InputField>().TypeText(string.Join(" ", w.Skip(2)));
+                // Typed over the field's text, as a player who selects it all and types does.
+                InputField field = Find(w[1]).GetComponent<InputField>();
+                field.text = "";
+                field.TypeText(string.Join(" ", w.Skip(2)));
                 Engine.Step();
-                return "typed: field reads \"" + Find(w[1]).GetComponent<InputField>().text + "\"";
+                return "typed: field reads \"" + field.text + "\"";
             case "scroll":
                 Find(w[1]).GetComponent<ScrollRect>().verticalNormalizedPosition = float.Parse(w[2]);
                 Engine.Step();
@@ -102,9 +105,17 @@ public static class Program
     }
 
     // An object by its path of names from a root object; a path may also start below the root.
+    // A last name ending in [n] picks the n-th (from 0) of the active objects of that path, in their order on screen.
     public static GameObject Find(string path)
     {
-        GameObject found = Engine.Objects.Where(o => Path(o) == path || Path(o).EndsWith("/" + path)).OrderBy(o => !o.activeInHierarchy).FirstOrDefault();
+        int index = 0, open = path.EndsWith("]") ? path.LastIndexOf('[') : -1;
+        if (open > 0)
+        {
+            index = int.Parse(path.Substring(open + 1, path.Length - open - 2));
+            path = path.Substring(0, open);
+        }
+        GameObject found = Engine.Objects.Where(o => Path(o) == path || Path(o).EndsWith("/" + path))
+            .Where(o => open < 0 || o.activeInHierarchy).OrderBy(o => !o.activeInHierarchy).ThenBy(o => o.transform.GetSiblingIndex()).ElementAtOrDefault(index);
         return found ?? throw new ArgumentException("no object " + path);
     }
 

@@ -63,6 +63,7 @@ public class UIPopupManager : UIPopup
 
 		Pop_CharacterSelect.GetComponent<UIPopupCharacterSelect> ().InitList ();
 		Pop_GameResult.GetComponent<UIPopupGameResult> ().InitList ();
+		Pop_Rank.GetComponent<UIPopup_Ranking> ().InitList ();
 	}
 
 	public void OpenPopup_CharacterSelect(int type)

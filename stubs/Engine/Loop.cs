@@ -266,6 +266,7 @@ namespace UnityEngine
         readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
         object waitingFor;
         float waitUntil;
+        int steppedFrame = -1;
         internal bool done;
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -282,7 +283,7 @@ namespace UnityEngine
             owner.routines.Remove(this);
         }
 
-        // Called once a frame: resumes the routine when what it waits for has come.
+        // Called once a frame: resumes the routine when what it waits for has come, not in the frame it last ran.
         internal void Resume()
         {
             if (owner.destroyed || !owner.gameObject.activeInHierarchy)
@@ -290,6 +291,8 @@ namespace UnityEngine
                 Stop();
                 return;
             }
+            if (steppedFrame == Time.frameCount)
+                return;
             switch (waitingFor)
             {
                 case WaitForSeconds _ when Time.time < waitUntil:
@@ -304,6 +307,7 @@ namespace UnityEngine
 
         internal void Step()
         {
+            steppedFrame = Time.frameCount;
             while (!done)
             {
                 IEnumerator top = stack.Peek();

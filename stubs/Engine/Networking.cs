@@ -30,6 +30,7 @@ namespace UnityEngine.Networking
     }
 
     // SendWebRequest posts on a background task; the operation is done when the reply or the failure has come.
+    // Game time stands still until then (the loop outruns real time), so a yielding coroutine sees it on the next frame.
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
@@ -51,7 +52,7 @@ namespace UnityEngine.Networking
         {
             var operation = new UnityWebRequestAsyncOperation();
             bool offline = Application.internetReachability == NetworkReachability.NotReachable;
-            Task.Run(async () =>
+            Task sending = Task.Run(async () =>
             {
                 try
                 {
@@ -73,6 +74,7 @@ namespace UnityEngine.Networking
                 Thread.MemoryBarrier();
                 operation.isDone = true;
             });
+            sending.Wait();
             return operation;
         }
 

@@ -1,6 +1,7 @@
-// Stand-in for the engine's physics: rigidbodies moved by velocity and drag, colliders tested as world-space boxes for triggers and raycasts.
+// Stand-in for the engine's physics: rigidbodies moved by velocity and drag and stopped by walls, colliders tested as world-space boxes for triggers and raycasts.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine
 {
@@ -44,7 +45,7 @@ namespace UnityEngine
             pendingForce = pendingForce + force;
         }
 
-        internal void Step(float dt)
+        internal void Step(float dt, List<Collider> walls)
         {
             if (isKinematic)
             {
@@ -58,10 +59,26 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             velocity = v;
-            if (v.x != 0f || v.y != 0f || v.z != 0f)
+            if (v.x != 0f) velocity = new Vector3(Slide(Vector3.right * (v.x * dt), 0, walls) ? 0f : v.x, v.y, v.z);
+            if (v.y != 0f) velocity = new Vector3(velocity.x, Slide(Vector3.up * (v.y * dt), 1, walls) ? 0f : v.y, v.z);
+            if (v.z != 0f) velocity = new Vector3(velocity.x, velocity.y, Slide(Vector3.forward * (v.z * dt), 2, walls) ? 0f : v.z);
+        }
+
+        // Moves along one axis unless that takes one of the body's solid colliders deeper into a wall; tells if it was stopped.
+        private bool Slide(Vector3 motion, int axis, List<Collider> walls)
+        {
+            var pairs = gameObject.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.Body() == this).SelectMany(c => walls.Select(w => (c, w))).ToList();
+            float[] before = pairs.Select(p => Physics.Depth(p.c, p.w, axis)).ToArray();
+            transform.position = transform.position + motion;
+            for (int i = 0; i < pairs.Count; i++)
             {
-                transform.position = transform.position + v * dt;
+                if (Physics.Depth(pairs[i].c, pairs[i].w, 0) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, 1) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, 2) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, axis) > before[i] + 1e-4f)
+                {
+                    transform.position = transform.position - motion;
+                    return true;
+                }
             }
+            return false;
         }
     }
 
@@ -312,7 +329,18 @@ namespace UnityEngine
             return list;
         }
 
-        // Called by the frame loop before the behaviours' Update: moves the rigidbodies, then sends OnTriggerEnter for new overlaps.
+        // How far two colliders' boxes overlap along one axis (0 x, 1 y, 2 z); below 0 when they are apart.
+        internal static float Depth(Collider a, Collider b, int axis)
+        {
+            Vector3 minA, maxA, minB, maxB;
+            a.WorldBox(out minA, out maxA);
+            b.WorldBox(out minB, out maxB);
+            Func<Vector3, float> at = v => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
+            return Math.Min(at(maxA), at(maxB)) - Math.Max(at(minA), at(minB));
+        }
+
+        // Called by the frame loop before the behaviours' Update: moves the rigidbodies, which solid colliders with no body
+        // (walls) stop, then sends OnTriggerEnter for new overlaps.
         internal static void Simulate(float dt)
         {
             List<Rigidbody> bodies = new List<Rigidbody>();
@@ -320,9 +348,10 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) bodies.AddRange(go.GetComponents<Rigidbody>());
             }
+            List<Collider> walls = LiveColliders().Where(c => !c.isTrigger && c.Body() == null).ToList();
             foreach (Rigidbody body in bodies)
             {
-                body.Step(dt);
+                body.Step(dt, walls);
             }
 
             List<Collider> colliders = LiveColliders();
