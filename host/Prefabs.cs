@@ -91,6 +91,8 @@ public static partial class Scene
     {
         GameObject model = Child(prefabs, name, typeof(Animation), typeof(CharacterAnimation), typeof(PlayCharacterAttribute), typeof(Rigidbody), typeof(CapsuleCollider));
         Child(model, "Mesh", typeof(MeshRenderer));
+        // The attack clip throws at 0.2 s, within the shortest dash (the table's MoveTime 0.4 s, after which the
+        // character stands), and ends an NPC's attack at its end.
         var attack = new List<(float, string)> { (0.5f, "OnAnimEnd") };
         if (thrower)
             attack.Insert(0, (0.2f, "OnAnimThrow"));

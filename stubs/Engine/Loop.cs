@@ -41,7 +41,7 @@ namespace UnityEngine
         public static void Step()
         {
             Time.Advance(FrameTime);
-            Physics.Simulate(Time.deltaTime);
+            // The engine starts new behaviours before the frame's physics, then updates.
             foreach (Behaviour b in Live().Where(b => !b.started).ToList())
             {
                 if (b.destroyed || !b.isActiveAndEnabled)
@@ -50,6 +50,7 @@ namespace UnityEngine
                 if (Messages.Call(b, "Start", null, out object result) && result is IEnumerator routine && b is MonoBehaviour m)
                     m.StartCoroutine(routine);
             }
+            Physics.Simulate(Time.deltaTime);
             Send("Update");
             foreach (Coroutine co in coroutines.ToList())
                 if (!co.done)

@@ -1,7 +1,6 @@
 // Stand-in for the engine's physics: rigidbodies moved by velocity and drag and stopped by walls, colliders tested as world-space boxes for triggers and raycasts.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
@@ -45,7 +44,7 @@ namespace UnityEngine
             pendingForce = pendingForce + force;
         }
 
-        internal void Step(float dt, List<Collider> walls)
+        internal void Step(float dt, List<(Vector3 min, Vector3 max)> walls)
         {
             if (isKinematic)
             {
@@ -58,27 +57,32 @@ namespace UnityEngine
             if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
-            velocity = v;
-            if (v.x != 0f) velocity = new Vector3(Slide(Vector3.right * (v.x * dt), 0, walls) ? 0f : v.x, v.y, v.z);
-            if (v.y != 0f) velocity = new Vector3(velocity.x, Slide(Vector3.up * (v.y * dt), 1, walls) ? 0f : v.y, v.z);
-            if (v.z != 0f) velocity = new Vector3(velocity.x, velocity.y, Slide(Vector3.forward * (v.z * dt), 2, walls) ? 0f : v.z);
-        }
-
-        // Moves along one axis unless that takes one of the body's solid colliders deeper into a wall; tells if it was stopped.
-        private bool Slide(Vector3 motion, int axis, List<Collider> walls)
-        {
-            var pairs = gameObject.GetComponentsInChildren<Collider>().Where(c => c.enabled && !c.isTrigger && c.Body() == this).SelectMany(c => walls.Select(w => (c, w))).ToList();
-            float[] before = pairs.Select(p => Physics.Depth(p.c, p.w, axis)).ToArray();
-            transform.position = transform.position + motion;
-            for (int i = 0; i < pairs.Count; i++)
+            if (v.x == 0f && v.y == 0f && v.z == 0f)
             {
-                if (Physics.Depth(pairs[i].c, pairs[i].w, 0) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, 1) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, 2) > 0f && Physics.Depth(pairs[i].c, pairs[i].w, axis) > before[i] + 1e-4f)
+                velocity = v;
+                return;
+            }
+            // Axis by axis, a move that takes one of the body's solid colliders deeper into a wall is not made.
+            var own = new List<(Vector3 min, Vector3 max)>();
+            foreach (Collider c in gameObject.GetComponentsInChildren<Collider>())
+            {
+                if (c.enabled && !c.isTrigger && c.Body() == this)
                 {
-                    transform.position = transform.position - motion;
-                    return true;
+                    c.WorldBox(out Vector3 min, out Vector3 max);
+                    own.Add((min, max));
                 }
             }
-            return false;
+            Vector3 moved = Vector3.zero;
+            Vector3[] steps = { new Vector3(v.x * dt, 0f, 0f), new Vector3(0f, v.y * dt, 0f), new Vector3(0f, 0f, v.z * dt) };
+            for (int axis = 0; axis < 3; axis++)
+            {
+                if (Physics.Blocked(own, moved, steps[axis], axis, walls))
+                    v = new Vector3(axis == 0 ? 0f : v.x, axis == 1 ? 0f : v.y, axis == 2 ? 0f : v.z);
+                else
+                    moved = moved + steps[axis];
+            }
+            velocity = v;
+            transform.position = transform.position + moved;
         }
     }
 
@@ -329,14 +333,26 @@ namespace UnityEngine
             return list;
         }
 
-        // How far two colliders' boxes overlap along one axis (0 x, 1 y, 2 z); below 0 when they are apart.
-        internal static float Depth(Collider a, Collider b, int axis)
+        // Whether moving boxes already shifted by moved a step further along axis (0 x, 1 y, 2 z) takes one deeper into a wall.
+        internal static bool Blocked(List<(Vector3 min, Vector3 max)> boxes, Vector3 moved, Vector3 step, int axis, List<(Vector3 min, Vector3 max)> walls)
         {
-            Vector3 minA, maxA, minB, maxB;
-            a.WorldBox(out minA, out maxA);
-            b.WorldBox(out minB, out maxB);
+            foreach (var box in boxes)
+            {
+                foreach (var wall in walls)
+                {
+                    Vector3 min = box.min + moved + step, max = box.max + moved + step;
+                    if (Depth(min, max, wall, 0) > 0f && Depth(min, max, wall, 1) > 0f && Depth(min, max, wall, 2) > 0f && Depth(min, max, wall, axis) > Depth(box.min + moved, box.max + moved, wall, axis) + 1e-4f)
+                        return true;
+                }
+            }
+            return false;
+        }
+
+        // How far a box overlaps a wall along one axis; below 0 when they are apart.
+        private static float Depth(Vector3 min, Vector3 max, (Vector3 min, Vector3 max) wall, int axis)
+        {
             Func<Vector3, float> at = v => axis == 0 ? v.x : axis == 1 ? v.y : v.z;
-            return Math.Min(at(maxA), at(maxB)) - Math.Max(at(minA), at(minB));
+            return Math.Min(at(max), at(wall.max)) - Math.Max(at(min), at(wall.min));
         }
 
         // Called by the frame loop before the behaviours' Update: moves the rigidbodies, which solid colliders with no body
@@ -348,13 +364,21 @@ namespace UnityEngine
             {
                 if (go.activeInHierarchy) bodies.AddRange(go.GetComponents<Rigidbody>());
             }
-            List<Collider> walls = LiveColliders().Where(c => !c.isTrigger && c.Body() == null).ToList();
+            List<Collider> colliders = LiveColliders();
+            var walls = new List<(Vector3 min, Vector3 max)>();
+            foreach (Collider c in colliders)
+            {
+                if (!c.isTrigger && c.Body() == null)
+                {
+                    c.WorldBox(out Vector3 min, out Vector3 max);
+                    walls.Add((min, max));
+                }
+            }
             foreach (Rigidbody body in bodies)
             {
                 body.Step(dt, walls);
             }
 
-            List<Collider> colliders = LiveColliders();
             int n = colliders.Count;
             Vector3[] mins = new Vector3[n], maxs = new Vector3[n];
             Component[] owners = new Component[n];
