@@ -2,8 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace UnityEngine
 {
@@ -29,13 +27,12 @@ namespace UnityEngine.Networking
     {
     }
 
-    // SendWebRequest posts on a background task; the operation is done when the reply or the failure has come.
-    // Game time stands still until then (the loop outruns real time), so a yielding coroutine sees it on the next frame.
+    // SendWebRequest posts at once and waits for the reply or the failure: game time stands still until then (the loop
+    // outruns real time), so a yielding coroutine sees the done operation on the next frame.
     public class UnityWebRequest : IDisposable
     {
         static readonly HttpClient client = new HttpClient();
 
-        readonly CancellationTokenSource cancel = new CancellationTokenSource();
         string url;
         WWWForm form;
 
@@ -50,37 +47,27 @@ namespace UnityEngine.Networking
 
         public UnityWebRequestAsyncOperation SendWebRequest()
         {
-            var operation = new UnityWebRequestAsyncOperation();
-            bool offline = Application.internetReachability == NetworkReachability.NotReachable;
-            Task sending = Task.Run(async () =>
+            try
             {
-                try
+                if (Application.internetReachability == NetworkReachability.NotReachable)
+                    throw new HttpRequestException("Cannot resolve destination host");
+                using (HttpResponseMessage reply = client.PostAsync(url, new FormUrlEncodedContent(form.fields)).GetAwaiter().GetResult())
                 {
-                    if (offline)
-                        throw new HttpRequestException("Cannot resolve destination host");
-                    var content = new FormUrlEncodedContent(form.fields);
-                    using (HttpResponseMessage reply = await client.PostAsync(url, content, cancel.Token))
-                    {
-                        downloadHandler.text = await reply.Content.ReadAsStringAsync();
-                        if (!reply.IsSuccessStatusCode)
-                            error = "HTTP/1.1 " + (int)reply.StatusCode + " " + reply.ReasonPhrase;
-                    }
+                    downloadHandler.text = reply.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    if (!reply.IsSuccessStatusCode)
+                        error = "HTTP/1.1 " + (int)reply.StatusCode + " " + reply.ReasonPhrase;
                 }
-                catch (Exception e)
-                {
-                    isNetworkError = true;
-                    error = e.Message;
-                }
-                Thread.MemoryBarrier();
-                operation.isDone = true;
-            });
-            sending.Wait();
-            return operation;
+            }
+            catch (Exception e)
+            {
+                isNetworkError = true;
+                error = e.Message;
+            }
+            return new UnityWebRequestAsyncOperation { isDone = true };
         }
 
         public void Dispose()
         {
-            cancel.Cancel();
         }
     }
 }
