@@ -226,10 +226,11 @@ public class MatchTests : GameTest
         Still();
         int lost = Me.GetCharacterInfo.characterNo;
         Me.Attacked(1, 1000f);
-        Engine.Run(2.1f);
+        Engine.Run(3.1f);
         UIScrollItem_Character item = UnityEngine.Object.FindObjectsOfType<UIScrollItem_Character>().Single(i => i.GetCharacterNo() == lost);
         Assert.False(item.IsSelectable());
-        Assert.Matches("remainTime: \"00:00:(29|30)\"", Program.Show(item.transform));
+        // 30 s on the real clock from the knock-out, counted down on game time from the pop-up, 1.1 s ago.
+        Assert.Matches("remainTime: \"00:00:2[78]\"", Program.Show(item.transform));
         Engine.Run(30f);
         Assert.True(item.IsSelectable());
     }
