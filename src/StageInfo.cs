@@ -123,10 +123,11 @@ public class StageInfo : MonoBehaviour
                 Vector3 posClient = playerCharacterList[j].gameObject.transform.position;
 
                 if (posServer.x - spawnZoneWidth < posClient.x && posServer.x + spawnZoneWidth > posClient.x &&
-                            posServer.y - spawnZoneWidth < posClient.y && posServer.y + spawnZoneWidth > posClient.y)
+                            posServer.z - spawnZoneWidth < posClient.z && posServer.z + spawnZoneWidth > posClient.z)
                 {
                     spawnList.RemoveAt(i);
                     playerCharacterList.RemoveAt(j);
+                    i--;
                     break;
                 }
             }

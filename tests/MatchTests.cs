@@ -203,17 +203,23 @@ public class MatchTests : GameTest
     }
 
     [Fact]
-    public void AKnockedOutRivalRespawnsAfterTwoSeconds()
+    public void AKnockedOutRivalRespawnsAfterTwoSecondsOnTheFreeSpawnPoint()
     {
         StartGame();
         StartMatch();
         Still();
+        // The others stand on five of the six spawn points (which lie in x and z); the sixth is free.
+        Vector3[] spawns = Enumerable.Range(0, Scene.Characters).Select(i => Program.Find("SpawnPlayer/Spawn" + i).transform.position).ToArray();
+        int[] others = { 0, 1, 2, 4, 5 };
+        for (int i = 0; i < others.Length; i++)
+            Player(others[i]).transform.position = spawns[i];
         PlayCharacter rival = Player(3);
         rival.Attacked(0, 1000f);
+        Assert.All(Enumerable.Range(0, 10), _ => Assert.Equal(spawns[5], MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetPlayerSpawnPostion()));
         Engine.Run(1.9f);
         Assert.DoesNotContain(rival, Play.GetCharacterListLive);
-        Engine.Run(0.2f);
-        Assert.Contains(rival, Play.GetCharacterListLive);
+        Assert.True(Engine.RunUntil(() => Play.GetCharacterListLive.Contains(rival), 0.2f));
+        Assert.Equal(spawns[5], rival.transform.position);
         Assert.NotEqual(PlayCharacter.CharacterState.die, rival.GetCurrentState);
         Assert.Equal(rival.GetHP(1f), rival.GetHP());
     }
