@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 public class CSVReader : Immortal<CSVReader>
@@ -9,16 +8,7 @@ public class CSVReader : Immortal<CSVReader>
     /** Reads a Resources text table; the callback gets one row a dictionary, keyed by the header. */
     public void ReadNew(string path, Action<List<Dictionary<string, object>>> callback)
     {
-        StartCoroutine(Read(path, callback));
-    }
-
-    //--------------------------------------------------------------------------
-    private IEnumerator Read(string path, Action<List<Dictionary<string, object>>> callback)
-    {
-        yield return null;
-
-        string text = Resources.Load<TextAsset>(path).text;
-        callback(Parse(text));
+        callback(Parse(Resources.Load<TextAsset>(path).text));
     }
 
     //--------------------------------------------------------------------------
