@@ -152,10 +152,11 @@ public static partial class Scene
 
     static GameObject Gem()
     {
-        GameObject gem = Child(prefabs, "Gem", typeof(DropItem), typeof(Rigidbody));
-        // Light, so the drop's push scatters the gems about two units before drag stops them.
+        GameObject gem = Child(prefabs, "Gem", typeof(DropItem), typeof(Rigidbody), typeof(SphereCollider));
+        // Light, so the drop's push scatters the gems about two units before drag stops them; the solid sphere above the floor lets the walls hold it.
         gem.GetComponent<Rigidbody>().mass = 0.05f;
         gem.GetComponent<Rigidbody>().drag = 6f;
+        gem.GetComponent<SphereCollider>().center = new Vector3(0, 0.5f, 0);
         GameObject trigger = Child(gem, "Trigger", typeof(CollisionEvent), typeof(SphereCollider));
         trigger.GetComponent<SphereCollider>().isTrigger = true;
         trigger.GetComponent<SphereCollider>().radius = 0.5f;

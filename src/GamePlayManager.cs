@@ -170,6 +170,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 
 		if (currentState == GamePlayState.ready) {
 			CharacterMy.CreateCharacter (selectNo, true);
+			CharacterMy.Reset ();
 			this.PlayReady ();
 		} 
 		else if (currentState == GamePlayState.play) {

@@ -1,6 +1,7 @@
 // G3-G9: a match from the start button to the result pop-up, played through the game's own code; and the rules it rests on.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -305,6 +306,8 @@ public class MatchTests : GameTest
     [Fact]
     public void AtTheEndRewardsGoByRankTheScoreIsSentAndGetDoubleAndSkipReturnToTheMainScreen()
     {
+        TextWriter console = Console.Out, log = new StringWriter();
+        Console.SetOut(log);
         StartServer();
         StartGame();
         UserDataManager user = Immortal<UserDataManager>.instance;
@@ -347,5 +350,28 @@ public class MatchTests : GameTest
         Engine.Run(1f);
         Assert.True(Program.Find("UI_Main").activeSelf);
         Assert.Contains("goldText: \"" + gold + "\"", Show("UI_GoldGem"));
+        Console.SetOut(console);
+        Assert.DoesNotContain("Error", log.ToString());
+    }
+
+    [Fact]
+    public void NeitherACharacterNorAGemPassesAWallEvenAfterAMatchThePlayerEndedKnockedOut()
+    {
+        StartGame();
+        Scene.Set(MonoBehaviourSingleton<GamePlayConfig>.instance, "gamePlayTime", 5);
+        StartMatch();
+        Me.Attacked(1, 1000f);
+        Engine.RunUntil(() => Program.Find("Pop_GameResult").activeSelf, 20f);
+        Engine.Run(2f);
+        Run("press Pop_GameResult OnSkipAds");
+        StartMatch();
+        Still();
+        Me.transform.position = new Vector3(-12, 0, 0);
+        Me.OnAttackStart(new Vector3(-20, 0, 0));
+        GameObject gem = DropGem(new Vector3(-12, 0, 8));
+        gem.GetComponent<Rigidbody>().velocity = new Vector3(-40, 0, 0);
+        Engine.Run(1f);
+        Assert.InRange(Me.transform.position.x, -14.5f, -13f);
+        Assert.InRange(gem.transform.position.x, -14.5f, -13f);
     }
 }
