@@ -195,10 +195,12 @@ public static partial class Scene
             Set(character, "CharacterNo", 101);
             Set(character, "characterBaseNPC", npc.transform);
             Set(character, "AINo", 1);
-            Set(character, "NPC_hp", 60f);
+            Set(character, "NPC_hp", 120f);
             Set(character, "NPC_damage", 5f);
             Set(character, "NPC_speed", 2f);
             Set(character, "NPC_dieDropAmount", 2);
+            Set(character, "NPC_dieHPBonus", 20);
+            Set(character, "NPC_dieDamageBonus", 2);
         }
         Set(info, "waveEnemyList", new AgitWaveInfo[0]);
         return stage;
