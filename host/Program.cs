@@ -48,6 +48,8 @@ public static class Program
         string[] w = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (w.Length == 0)
             return "";
+        // show and where name an object by the rest of the line, as object names may hold spaces.
+        string rest = string.Join(" ", w.Skip(1));
         switch (w[0])
         {
             case "wait":
@@ -76,9 +78,9 @@ public static class Program
                 Application.internetReachability = w[1] == "off" ? NetworkReachability.NotReachable : NetworkReachability.ReachableViaLocalAreaNetwork;
                 return "network " + w[1];
             case "show":
-                return Show(w.Length > 1 ? Find(w[1]).transform : null);
+                return Show(w.Length > 1 ? Find(rest).transform : null);
             case "where":
-                return w[1] + " is at " + Find(w[1]).transform.position;
+                return rest + " is at " + Find(rest).transform.position;
         }
         return "unknown command: " + w[0];
     }
