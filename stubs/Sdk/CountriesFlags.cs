@@ -40,9 +40,11 @@ public static class CountriesFlags
     {
         yield return null;
         string region = Environment.GetEnvironmentVariable("REGION");
-        if (string.IsNullOrEmpty(region) && CultureInfo.CurrentCulture.Name != "")
+        // The machine's own culture (from LANG), which the host's invariant culture does not change; a language alone names no region.
+        CultureInfo machine = CultureInfo.InstalledUICulture;
+        if (string.IsNullOrEmpty(region) && machine.Name != "" && !machine.IsNeutralCulture)
         {
-            region = RegionInfo.CurrentRegion.TwoLetterISORegionName;
+            region = new RegionInfo(machine.Name).TwoLetterISORegionName;
         }
         if (string.IsNullOrEmpty(region) || Application.internetReachability == NetworkReachability.NotReachable)
         {
