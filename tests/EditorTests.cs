@@ -4,7 +4,7 @@ using Xunit;
 // The stage editor scene (G15) and the pooling helpers (G16).
 public class EditorTests : GameTest
 {
-    // The camera hangs straight above the origin, 20 high, orthographic size 10: the item at the origin is the screen's centre.
+    // The camera hangs straight above the origin, 20 high, orthographic size 10: StageItem1 at the origin is the screen's centre.
     static void OpenEditor()
     {
         Scene.BuildEditor();
@@ -15,15 +15,17 @@ public class EditorTests : GameTest
     public void ClickedItemFollowsThePointerSnappedToWholeUnits()
     {
         OpenEditor();
-        Run("pointer down 960 540");
+        // StageItem2 stands at (-5, 3), 54 pixels a unit from the centre.
+        Run("pointer down 690 702");
         Run("pointer drag 1220 700");
         Run("wait 0.1");
         // The pointer is over (4.81, 2.96) on the floor.
-        Assert.Equal("StageItem is at (4.00, 0.00, 2.00)", Run("where StageItem"));
+        Assert.Equal("StageItem2 is at (4.00, 0.00, 2.00)", Run("where StageItem2"));
         Run("pointer drag 700 300");
         Run("wait 0.1");
         // Over (-4.81, -4.44): floored, not cut towards zero.
-        Assert.Equal("StageItem is at (-5.00, 0.00, -5.00)", Run("where StageItem"));
+        Assert.Equal("StageItem2 is at (-5.00, 0.00, -5.00)", Run("where StageItem2"));
+        Assert.Equal("StageItem1 is at (0.00, 0.00, 0.00)", Run("where StageItem1"));
     }
 
     [Fact]
@@ -33,7 +35,7 @@ public class EditorTests : GameTest
         Run("pointer down 100 100");
         Run("pointer drag 1200 700");
         Run("wait 0.1");
-        Assert.Equal("StageItem is at (0.00, 0.00, 0.00)", Run("where StageItem"));
+        Assert.Equal("StageItem1 is at (0.00, 0.00, 0.00)", Run("where StageItem1"));
     }
 
     [Fact]
