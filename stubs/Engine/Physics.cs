@@ -8,24 +8,15 @@ namespace UnityEngine
     public enum RigidbodyConstraints
     {
         None = 0,
-        FreezePositionX = 2,
         FreezePositionY = 4,
-        FreezePositionZ = 8,
         FreezeRotationX = 16,
-        FreezeRotationY = 32,
-        FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotationZ = 64
     }
 
     [Flags]
     public enum CollisionFlags
     {
-        None = 0,
-        Sides = 1,
-        Above = 2,
-        Below = 4
+        None = 0
     }
 
     public class Rigidbody : Component
@@ -54,9 +45,7 @@ namespace UnityEngine
             Vector3 v = velocity + pendingForce * (dt / mass);
             pendingForce = Vector3.zero;
             v = v * (1f / (1f + drag * dt));
-            if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
             if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-            if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
             if (v.x == 0f && v.y == 0f && v.z == 0f)
             {
                 velocity = v;
@@ -90,16 +79,6 @@ namespace UnityEngine
     {
         public bool enabled { get; set; } = true;
         public bool isTrigger { get; set; }
-
-        public Bounds bounds
-        {
-            get
-            {
-                Vector3 min, max;
-                WorldBox(out min, out max);
-                return new Bounds((min + max) * 0.5f, max - min);
-            }
-        }
 
         public Vector3 ClosestPointOnBounds(Vector3 position)
         {
@@ -211,9 +190,7 @@ namespace UnityEngine
     {
         public Vector3 point { get; set; }
         public Vector3 normal { get; set; }
-        public float distance { get; set; }
         public Collider collider { get; internal set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
     }
 
     public struct LayerMask
@@ -279,7 +256,6 @@ namespace UnityEngine
                     found = true;
                     hitInfo.point = origin + dir * t;
                     hitInfo.normal = normal;
-                    hitInfo.distance = t;
                     hitInfo.collider = c;
                 }
             }
