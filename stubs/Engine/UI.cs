@@ -1,5 +1,4 @@
 // Stand-in for the engine's UI components (UnityEngine.UI): Text, Image, InputField, ScrollRect, AspectRatioFitter.
-using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
@@ -54,10 +53,6 @@ namespace UnityEngine.UI
 
     public class ScrollRect : UIBehaviour
     {
-        public class ScrollRectEvent : UnityEvent<Vector2>
-        {
-        }
-
         [SerializeField] RectTransform m_Content;
         [SerializeField] bool m_Horizontal = true;
         [SerializeField] bool m_Vertical = true;
@@ -65,46 +60,19 @@ namespace UnityEngine.UI
         // No layout runs here, so the scroll position is kept as the normalized value itself:
         // 0 is the left (horizontal) and the bottom (vertical), 1 the right and the top.
         Vector2 position = new Vector2(0f, 1f);
-        Vector2 reported = new Vector2(0f, 1f);
-        readonly ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
         public RectTransform content { get { return m_Content; } set { m_Content = value; } }
         public bool horizontal { get { return m_Horizontal; } set { m_Horizontal = value; } }
         public bool vertical { get { return m_Vertical; } set { m_Vertical = value; } }
-        public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } }
-
-        public Vector2 normalizedPosition
-        {
-            get { return position; }
-            set { position = new Vector2(Mathf.Clamp01(value.x), Mathf.Clamp01(value.y)); }
-        }
-
-        public float horizontalNormalizedPosition
-        {
-            get { return position.x; }
-            set { position = new Vector2(Mathf.Clamp01(value), position.y); }
-        }
 
         public float verticalNormalizedPosition
         {
             get { return position.y; }
             set { position = new Vector2(position.x, Mathf.Clamp01(value)); }
         }
-
-        // As the engine does after the frame's updates: onValueChanged when the position moved.
-        internal override void EngineFrame(float dt)
-        {
-            if (position.x == reported.x && position.y == reported.y)
-                return;
-            reported = position;
-            m_OnValueChanged.Invoke(position);
-        }
     }
 
     public class AspectRatioFitter : UIBehaviour
     {
-        [SerializeField] float m_AspectRatio = 1f;
-
-        public float aspectRatio { get { return m_AspectRatio; } set { m_AspectRatio = value; } }
     }
 }
