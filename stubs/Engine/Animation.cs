@@ -1,26 +1,19 @@
 // Stand-in for the engine's legacy Animation with clips and events, ParticleSystem, Renderer and TextMesh (nothing is drawn).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
     public enum WrapMode
     {
-        Default = 0,
         Once = 1,
-        Loop = 2,
-        PingPong = 4,
-        ClampForever = 8
+        Loop = 2
     }
 
     public class AnimationEvent
     {
         public float time { get; set; }
         public string functionName { get; set; }
-        public string stringParameter { get; set; }
-        public int intParameter { get; set; }
-        public float floatParameter { get; set; }
     }
 
     // A clip has no curves here, only a length and its events.
@@ -62,14 +55,9 @@ namespace UnityEngine
         public float speed { get; set; } = 1f;
         public float time { get; set; }
         public float length { get { return clip.length; } }
-        public float normalizedTime
-        {
-            get { return length > 0f ? time / length : 0f; }
-            set { time = value * length; }
-        }
     }
 
-    public class Animation : Behaviour, IEnumerable
+    public class Animation : Behaviour
     {
         // The engine copies every field of its own components on Instantiate, so the playing state is kept by name.
         private List<AnimationState> states = new List<AnimationState>();
@@ -87,23 +75,10 @@ namespace UnityEngine
             get { return states.Find(s => s.name == name); }
         }
 
-        public bool isPlaying { get { return playing != null; } }
-
-        public bool IsPlaying(string name)
-        {
-            return playing != null && playing.name == name;
-        }
-
         public void AddClip(AnimationClip clip, string newName)
         {
             states.RemoveAll(s => s.name == newName);
             states.Add(new AnimationState(newName, clip));
-        }
-
-        public AnimationClip GetClip(string name)
-        {
-            AnimationState state = this[name];
-            return state != null ? state.clip : null;
         }
 
         // Stops the others; a state already playing goes on from where it is.
@@ -124,18 +99,6 @@ namespace UnityEngine
                 state.fresh = true;
             }
             return true;
-        }
-
-        public void Stop()
-        {
-            playCount++;
-            if (playing != null) playing.time = 0f;
-            playing = null;
-        }
-
-        public IEnumerator GetEnumerator()
-        {
-            return states.GetEnumerator();
         }
 
         // Advances the playing state and sends the events whose time it passes.
@@ -177,10 +140,7 @@ namespace UnityEngine
             foreach (AnimationEvent e in due)
             {
                 if (playCount != count) break;
-                if (!string.IsNullOrEmpty(e.stringParameter)) gameObject.SendMessage(e.functionName, e.stringParameter);
-                else if (e.intParameter != 0) gameObject.SendMessage(e.functionName, e.intParameter);
-                else if (e.floatParameter != 0f) gameObject.SendMessage(e.functionName, e.floatParameter);
-                else gameObject.SendMessage(e.functionName);
+                gameObject.SendMessage(e.functionName);
             }
         }
 
@@ -195,34 +155,16 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        private float playTime;
-
         // Settable in the stand-in (the engine sets it in the asset).
         public float duration { get; set; } = 5f;
-        public bool isPlaying { get; private set; }
 
         public void Play()
         {
-            isPlaying = true;
-            playTime = 0f;
-        }
-
-        public void Stop()
-        {
-            isPlaying = false;
-        }
-
-        internal override void EngineFrame(float dt)
-        {
-            if (!isPlaying) return;
-            playTime += dt;
-            if (playTime >= duration) isPlaying = false;
         }
     }
 
     public class Renderer : Component
     {
-        public bool enabled { get; set; } = true;
         public int sortingOrder { get; set; }
         public int sortingLayerID { get; set; }
     }
