@@ -32,7 +32,7 @@ public class MatchTests : GameTest
     static void Still()
     {
         foreach (PlayCharacter c in Play.GetCharacterListLive)
-            c.GetComponentInChildren<AICharacter>().SetEnable(false);
+            c.gameObject.GetComponentInChildren<AICharacter>().SetEnable(false);
     }
 
     // The screen's lines under an object, trimmed and joined by "|", from a line on (a record or result row).
@@ -186,7 +186,7 @@ public class MatchTests : GameTest
         StartGame();
         Immortal<UserDataManager>.instance.AddNewCharacter(3);
         Run("press UIManager OnGameStart");
-        UnityEngine.Object.FindObjectsOfType<UIScrollItem_Character>().Single(i => i.GetCharacterNo() == 3).OnSelect();
+        Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UIScrollItem_Character>()).Single(i => i.GetCharacterNo() == 3).OnSelect();
         Pick();
         Still();
         PlayCharacter ninja = Me, target = Player(1);
@@ -234,7 +234,7 @@ public class MatchTests : GameTest
         int lost = Me.GetCharacterInfo.characterNo;
         Me.Attacked(1, 1000f);
         Engine.Run(3.1f);
-        UIScrollItem_Character item = UnityEngine.Object.FindObjectsOfType<UIScrollItem_Character>().Single(i => i.GetCharacterNo() == lost);
+        UIScrollItem_Character item = Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UIScrollItem_Character>()).Single(i => i.GetCharacterNo() == lost);
         Assert.False(item.IsSelectable());
         // 30 s on the real clock from the knock-out, counted down on game time from the pop-up, 1.1 s ago.
         Assert.Matches("remainTime: \"00:00:2[78]\"", Program.Show(item.transform));
@@ -248,7 +248,7 @@ public class MatchTests : GameTest
         StartGame();
         StartMatch();
         Still();
-        Transform model = Me.GetComponentInChildren<PlayCharacterAttribute>().transform;
+        Transform model = Me.gameObject.GetComponentInChildren<PlayCharacterAttribute>().transform;
         float scale = model.localScale.x;
         GameObject gem = DropGem(Me.transform.position + new Vector3(3, 0, 0));
         Me.OnAttackStart(gem.transform.position);

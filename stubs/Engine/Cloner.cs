@@ -11,7 +11,7 @@ namespace UnityEngine
         static readonly object Skip = new object();
         static readonly Assembly EngineAssembly = typeof(Object).Assembly;
 
-        internal static Object Clone(Object original, Transform parent, bool worldSpace, Vector3? position, Quaternion? rotation)
+        internal static Object Clone(Object original, Transform parent)
         {
             if (original is null)
                 throw new ArgumentException("The Object you want to instantiate is null.");
@@ -24,7 +24,7 @@ namespace UnityEngine
             {
                 copy = CopyTree(source, map);
                 copy.name = source.name + "(Clone)";
-                if (source.transform.parent != null && (parent == null || worldSpace))
+                if (source.transform.parent != null && parent == null)
                 {
                     copy.transform.position = source.transform.position;
                     copy.transform.rotation = source.transform.rotation;
@@ -34,12 +34,7 @@ namespace UnityEngine
                     if (pair.Key is Component c && !(c is Transform))
                         CopyFields(c, pair.Value, c.GetType(), map);
                 if (parent != null)
-                    copy.transform.SetParent(parent, worldSpace && position == null);
-                if (position != null)
-                {
-                    copy.transform.position = position.Value;
-                    copy.transform.rotation = rotation.Value;
-                }
+                    copy.transform.SetParent(parent, false);
             }
             finally
             {
@@ -121,13 +116,6 @@ namespace UnityEngine
                 var result = (IList)Activator.CreateInstance(type);
                 foreach (object item in (IList)value)
                     result.Add(Element(item, type.GetGenericArguments()[0], engine, map));
-                return result;
-            }
-            if (engine && value is IDictionary dictionary)
-            {
-                var result = (IDictionary)Activator.CreateInstance(type);
-                foreach (DictionaryEntry entry in dictionary)
-                    result[entry.Key] = Element(entry.Value, typeof(object), engine, map);
                 return result;
             }
             if (type.IsSerializable && !(value is Delegate) && type.Assembly != typeof(object).Assembly)
