@@ -129,11 +129,6 @@ namespace UnityEngine
 
         internal static void Enable(Behaviour b) { Messages.Call(b, "OnEnable", null); }
 
-        internal static void Disable(Behaviour b)
-        {
-            Messages.Call(b, "OnDisable", null);
-        }
-
         // Sends the activation messages to a subtree whose activeInHierarchy may have changed.
         internal static void HierarchyChanged(GameObject go, bool wasActive)
         {
@@ -151,8 +146,6 @@ namespace UnityEngine
             {
                 foreach (Behaviour b in go.components.OfType<Behaviour>().ToList())
                 {
-                    if (b.awoken && b.enabled)
-                        Disable(b);
                     if (b is MonoBehaviour m)
                         m.StopAllCoroutines();
                 }

@@ -178,9 +178,6 @@ namespace UnityEngine
             if (destroyed || dying)
                 return;
             Transform t = transform;
-            if (activeInHierarchy)
-                foreach (Behaviour b in components.OfType<Behaviour>().Where(b => b.enabled && b.awoken))
-                    Engine.Disable(b);
             dying = true;
             foreach (Transform child in t.children.ToList())
                 child.gameObject.DestroyNow();
@@ -213,8 +210,6 @@ namespace UnityEngine
                 return;
             if (this is Behaviour b && b.awoken)
             {
-                if (!owner.dying && owner.activeInHierarchy && b.enabled)
-                    Engine.Disable(b);
                 Messages.Call(this, "OnDestroy", null);
             }
             if (this is MonoBehaviour m)
@@ -234,16 +229,7 @@ namespace UnityEngine
             get { return enabledValue; }
             set
             {
-                if (enabledValue == value)
-                    return;
                 enabledValue = value;
-                if (awoken && owner.activeInHierarchy)
-                {
-                    if (value)
-                        Engine.Enable(this);
-                    else
-                        Engine.Disable(this);
-                }
             }
         }
 
