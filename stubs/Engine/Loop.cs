@@ -47,8 +47,7 @@ namespace UnityEngine
                 if (b.destroyed || !b.isActiveAndEnabled)
                     continue;
                 b.started = true;
-                if (Messages.Call(b, "Start", null, out object result) && result is IEnumerator routine && b is MonoBehaviour m)
-                    m.StartCoroutine(routine);
+                Messages.Call(b, "Start", null);
             }
             Physics.Simulate(Time.deltaTime);
             Send("Update");
@@ -56,7 +55,6 @@ namespace UnityEngine
                 if (!co.done)
                     co.Resume();
             coroutines.RemoveAll(c => c.done);
-            Send("LateUpdate");
             foreach (GameObject go in Objects.Where(o => o.activeInHierarchy))
                 foreach (Component c in go.components.ToList())
                     if (!c.destroyed && (!(c is Behaviour b) || b.enabled))
@@ -171,11 +169,8 @@ namespace UnityEngine
             return cache[(type, name, args)] = found;
         }
 
-        internal static bool Call(Component target, string name, object arg) { return Call(target, name, arg, out _); }
-
-        internal static bool Call(Component target, string name, object arg, out object result)
+        internal static bool Call(Component target, string name, object arg)
         {
-            result = null;
             MethodInfo method = (arg != null ? Find(target.GetType(), name, 1) : null) ?? Find(target.GetType(), name, 0);
             if (method == null && arg == null)
                 method = Find(target.GetType(), name, 1);
@@ -184,7 +179,7 @@ namespace UnityEngine
             object[] args = method.GetParameters().Length == 1 ? new[] { arg } : null;
             try
             {
-                result = method.Invoke(target, args);
+                method.Invoke(target, args);
             }
             catch (TargetInvocationException e)
             {
@@ -199,9 +194,7 @@ namespace UnityEngine
         public static float deltaTime { get; private set; }
         public static float unscaledDeltaTime { get; private set; }
         public static float time { get; private set; }
-        public static float unscaledTime { get; private set; }
         public static float realtimeSinceStartup { get; private set; }
-        public static float timeSinceLevelLoad { get { return time; } }
         public static int frameCount { get; private set; }
         public static float timeScale { get; set; } = 1f;
 
@@ -211,13 +204,12 @@ namespace UnityEngine
             unscaledDeltaTime = dt;
             deltaTime = dt * timeScale;
             time += deltaTime;
-            unscaledTime += dt;
             realtimeSinceStartup += dt;
         }
 
         internal static void Reset()
         {
-            deltaTime = unscaledDeltaTime = time = unscaledTime = realtimeSinceStartup = 0;
+            deltaTime = unscaledDeltaTime = time = realtimeSinceStartup = 0;
             frameCount = 0;
             timeScale = 1f;
         }
@@ -231,27 +223,9 @@ namespace UnityEngine
         public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        readonly float until;
-        public WaitForSecondsRealtime(float time) { until = Time.realtimeSinceStartup + time; }
-        public override bool keepWaiting { get { return Time.realtimeSinceStartup < until; } }
-    }
-
-    public sealed class WaitForEndOfFrame : YieldInstruction { }
-
-    public abstract class CustomYieldInstruction : IEnumerator
-    {
-        public abstract bool keepWaiting { get; }
-        public object Current { get { return null; } }
-        public bool MoveNext() { return keepWaiting; }
-        public void Reset() { }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         public bool isDone { get; internal set; }
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -293,8 +267,6 @@ namespace UnityEngine
                 case AsyncOperation op when !op.isDone:
                 case Coroutine co when !co.done:
                     return;
-                case CustomYieldInstruction custom when custom.keepWaiting:
-                    return;
             }
             Step();
         }
@@ -326,7 +298,7 @@ namespace UnityEngine
                 waitingFor = top.Current;
                 if (waitingFor is WaitForSeconds wait)
                     waitUntil = Time.time + wait.seconds;
-                else if (waitingFor is IEnumerator nested && !(waitingFor is CustomYieldInstruction))
+                else if (waitingFor is IEnumerator nested)
                 {
                     stack.Push(nested);
                     continue;
