@@ -15,15 +15,6 @@ namespace UnityEngine
         ReachableViaLocalAreaNetwork
     }
 
-    public enum RuntimePlatform
-    {
-        WindowsPlayer,
-        OSXPlayer,
-        LinuxPlayer,
-        Android,
-        IPhonePlayer
-    }
-
     public static class Application
     {
         static Application()
@@ -33,8 +24,6 @@ namespace UnityEngine
 
         public static int targetFrameRate { get; set; } = -1;
         public static string identifier { get; set; } = "com.example.arena";
-        public static RuntimePlatform platform => RuntimePlatform.Android;
-        public static bool isEditor => false;
 
         // The host changes this to take the device off the network.
         public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
@@ -68,7 +57,6 @@ namespace UnityEngine
     {
         static readonly bool[] held = new bool[3];
         static readonly int[] downFrame = { -1, -1, -1 };
-        static readonly int[] upFrame = { -1, -1, -1 };
 
         static Input()
         {
@@ -78,15 +66,15 @@ namespace UnityEngine
                 for (int i = 0; i < held.Length; i++)
                 {
                     held[i] = false;
-                    downFrame[i] = upFrame[i] = -1;
+                    downFrame[i] = -1;
                 }
             };
         }
 
         public static Vector3 mousePosition { get; private set; }
 
-        // Stand-in API: the host moves the pointer and presses or releases a button between frames. A press or
-        // release is reported until the end of the next frame, so one made and undone between two frames still counts.
+        // Stand-in API: the host moves the pointer and presses or releases a button between frames. A press is
+        // reported until the end of the next frame, so one made and undone between two frames still counts.
         public static void SetMouse(Vector3 position, bool pressed, int button = 0)
         {
             mousePosition = position;
@@ -97,16 +85,10 @@ namespace UnityEngine
                 {
                     downFrame[button] = Time.frameCount + 1;
                 }
-                else
-                {
-                    upFrame[button] = Time.frameCount + 1;
-                }
             }
         }
 
-        public static bool GetMouseButton(int button) => held[button];
         public static bool GetMouseButtonDown(int button) => Time.frameCount <= downFrame[button];
-        public static bool GetMouseButtonUp(int button) => Time.frameCount <= upFrame[button];
     }
 
     public static class Debug
@@ -198,13 +180,13 @@ namespace UnityEngine
             }
         }
 
-        public static string ToJson(object obj, bool prettyPrint = false)
+        public static string ToJson(object obj)
         {
             if (obj == null)
             {
                 return "";
             }
-            return JsonSerializer.Serialize(obj, obj.GetType(), prettyPrint ? new JsonSerializerOptions(options) { WriteIndented = true } : options);
+            return JsonSerializer.Serialize(obj, obj.GetType(), options);
         }
 
         public static T FromJson<T>(string json)
@@ -237,22 +219,10 @@ namespace UnityEngine
                 }
                 return null;
             }
-            if (typeof(GameObject).IsAssignableFrom(systemTypeInstance) || typeof(Component).IsAssignableFrom(systemTypeInstance))
-            {
-                return null;
-            }
             Object placeholder = (Object)Activator.CreateInstance(systemTypeInstance);
             placeholder.name = path;
             return placeholder;
         }
-    }
-
-    public class Texture : Object
-    {
-    }
-
-    public class Texture2D : Texture
-    {
     }
 
     public class Sprite : Object
@@ -265,11 +235,6 @@ namespace UnityEngine
 
     public class TextAsset : Object
     {
-        public TextAsset()
-        {
-            bytes = new byte[0];
-        }
-
         internal TextAsset(byte[] bytes)
         {
             this.bytes = bytes;
@@ -287,7 +252,5 @@ namespace UnityEngine
                 }
             }
         }
-
-        public override string ToString() => text;
     }
 }
