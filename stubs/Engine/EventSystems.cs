@@ -23,9 +23,6 @@ namespace UnityEngine.EventSystems
         }
 
         public Vector2 position { get; set; }
-        public Vector2 delta { get; set; }
-        public Vector2 pressPosition { get; set; }
-        public bool dragging { get; set; }
     }
 
     public interface IEventSystemHandler
@@ -40,11 +37,6 @@ namespace UnityEngine.EventSystems
     public interface IPointerUpHandler : IEventSystemHandler
     {
         void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerClickHandler : IEventSystemHandler
-    {
-        void OnPointerClick(PointerEventData eventData);
     }
 
     public interface IPointerEnterHandler : IEventSystemHandler
@@ -73,36 +65,27 @@ namespace UnityEngine.EventSystems
     }
 
     // Stand-in API: the host delivers one touch pointer's events to the handlers of one object, as the
-    // engine's input module does once its raycast has found that object. kind is "down", "drag", "up" or
-    // "click" (a down and an up at the same point). A touch enters the object on down and exits it after up;
-    // the first drag after a down begins the drag; an up ends a drag, and clicks when there was none.
+    // engine's input module does once its raycast has found that object. kind is "down", "drag" or "up".
+    // A touch enters the object on down and exits it after up;
+    // the first drag after a down begins the drag; an up ends a drag.
     // Returns the number of handler calls made.
     public static class PointerInput
     {
-        static Vector2 lastPosition, pressPosition;
         static bool dragging;
 
         static PointerInput()
         {
-            Engine.Resetting += () => { lastPosition = pressPosition = new Vector2(0f, 0f); dragging = false; };
+            Engine.Resetting += () => { dragging = false; };
         }
 
         public static int Send(GameObject target, string kind, Vector2 position)
         {
-            if (kind == "click")
-                return Send(target, "down", position) + Send(target, "up", position);
-
             if (kind == "down")
             {
-                lastPosition = pressPosition = position;
                 dragging = false;
             }
             var data = new PointerEventData(null);
             data.position = position;
-            data.delta = new Vector2(position.x - lastPosition.x, position.y - lastPosition.y);
-            data.pressPosition = pressPosition;
-            data.dragging = dragging;
-            lastPosition = position;
 
             int calls = 0;
             switch (kind)
@@ -114,7 +97,7 @@ namespace UnityEngine.EventSystems
                 case "drag":
                     if (!dragging)
                     {
-                        dragging = data.dragging = true;
+                        dragging = true;
                         calls += Execute<IBeginDragHandler>(target, h => h.OnBeginDrag(data));
                     }
                     calls += Execute<IDragHandler>(target, h => h.OnDrag(data));
@@ -123,8 +106,6 @@ namespace UnityEngine.EventSystems
                     if (dragging)
                         calls += Execute<IEndDragHandler>(target, h => h.OnEndDrag(data));
                     calls += Execute<IPointerUpHandler>(target, h => h.OnPointerUp(data));
-                    if (!dragging)
-                        calls += Execute<IPointerClickHandler>(target, h => h.OnPointerClick(data));
                     calls += Execute<IPointerExitHandler>(target, h => h.OnPointerExit(data));
                     dragging = false;
                     break;
