@@ -5,7 +5,6 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Net.Sockets;
 using System.Text;
 using System.Threading;
 using System.Web;
@@ -32,16 +31,8 @@ public class RankServer
         Thread.Sleep(Timeout.Infinite);
     }
 
-    // Port 0 picks a free port; Port tells which.
     public void Start(int port)
     {
-        if (port == 0)
-        {
-            var probe = new TcpListener(IPAddress.Loopback, 0);
-            probe.Start();
-            port = ((IPEndPoint)probe.LocalEndpoint).Port;
-            probe.Stop();
-        }
         Port = port;
         listener = new HttpListener();
         listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
