@@ -202,7 +202,6 @@ public static partial class Scene
             Set(character, "NPC_dieHPBonus", 20);
             Set(character, "NPC_dieDamageBonus", 2);
         }
-        Set(info, "waveEnemyList", new AgitWaveInfo[0]);
         return stage;
     }
 }
