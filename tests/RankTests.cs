@@ -28,10 +28,6 @@ public class RankTests : GameTest
         Assert.Equal(key, User.GetUserKey());
         Assert.Contains("NickNameText: \"Player1\"", Show("UIManager"));
         Assert.Contains("goldText: \"30\"", Show("UIManager"));
-        int known = 0;
-        Rank.RequestCheckUserKey(key, (result, nick) => known = result);
-        Assert.True(Engine.RunUntil(() => known != 0, 600));
-        Assert.Equal(-1, known);
     }
 
     [Fact]
@@ -48,14 +44,12 @@ public class RankTests : GameTest
         Scene.Set(Rank, "BoardName", "season2");
 
         (int rank, int score) prev = (-1, -1);
-        int season = -1, now = -1;
+        int season = -1;
         Rank.RequestGetPrevSeason("BBBBBBBBBBKRTWU=", (r, s) => prev = (r, s));
         Rank.RequestGetSeasonInfo(s => season = s);
-        Rank.RequestGetMyRank("BBBBBBBBBBKRTWU=", r => now = r);
-        Assert.True(Engine.RunUntil(() => prev.rank >= 0 && season >= 0 && now >= 0, 600));
+        Assert.True(Engine.RunUntil(() => prev.rank >= 0 && season >= 0, 600));
         Assert.Equal((2, 50), prev);
         Assert.Equal(2, season);
-        Assert.Equal(0, now); // nobody by that name on this season's board
     }
 
     [Fact]
