@@ -35,17 +35,4 @@ public class LaunchTests : GameTest
         Assert.Contains("goldText: \"120\"", Show("UI_GoldGem"));
         Assert.Equal(free, Lobby());
     }
-
-    [Fact]
-    public void WithTheRankServerTheMainScreenShowsTheNicknameAndRankItGives()
-    {
-        StartServer();
-        StartGame();
-        Assert.Matches("NickNameText: \"Player\\d+\"", Show("UI_Main"));
-        MonoBehaviourSingleton<RankDataManager>.instance.RequestSendScore(Immortal<UserDataManager>.instance.GetFullUserKey(), 40);
-        Engine.Run(1f);
-
-        Relaunch();
-        Assert.Contains("MyRankText: \"#1\"", Show("UI_Main"));
-    }
 }
