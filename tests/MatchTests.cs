@@ -62,10 +62,6 @@ public class MatchTests : GameTest
         Assert.All(rivals, r => Assert.InRange(r.GetCharacterInfo.grade, 1, 11));
         Assert.All(rivals, r => Assert.Contains(Singleton<TableManager>.instance.UserNickNameList, n => n.ToLower() == r.GetCharacterInfo.nickName.ToLower()));
         Assert.Equal(2, MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetNPCList.Count);
-        string popup = Show("Pop_CharacterSelect/contentsParent");
-        foreach (string name in new[] { "Knight", "Viking", "Ninja", "Samurai", "Pirate", "Golem" })
-            Assert.Contains("name: \"" + name + "\"", popup);
-        Assert.Equal(3, Lines("Pop_CharacterSelect/contentsParent").Split('|').Count(l => l == "free"));
     }
 
     [Fact]

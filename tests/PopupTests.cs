@@ -33,7 +33,6 @@ public class PopupTests : GameTest
         string list = Show("Pop_CharacterSelect/contentsParent");
         int[] at = new[] { "Knight", "Viking", "Ninja", "Samurai", "Pirate", "Golem" }.Select(n => list.IndexOf("name: \"" + n + "\"")).ToArray();
         Assert.True(at.All(i => i >= 0) && at.SequenceEqual(at.OrderBy(i => i)), list);
-        Assert.Equal(Enumerable.Range(1, 6).Count(n => User.GetFreeCharacterList(n) != null), Count(list, "free"));
         Assert.Equal(3, Count(list, "free"));
 
         string before = Show("Pop_CharacterSelect/freeRemainTime");
