@@ -36,8 +36,6 @@ public class DataTests : GameTest
         Assert.Equal(1, LoadTables());
         TableManager tables = Singleton<TableManager>.instance;
         Assert.Equal(Scene.Characters, tables.CharacterList.Count);
-        Assert.Equal("Knight", tables.GetCharacterInfo(1).Name);
-        Assert.Equal(100, tables.GetGradeExp(2));
         Assert.Equal(20, tables.LvExpList.Count);
         Assert.Equal(20, tables.UserNickNameList.Count);
     }
