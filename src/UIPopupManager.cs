@@ -1,6 +1,6 @@
 /*
  * Opens pop-ups as a stack on top of one shared background. Init must run before any pop-up opens:
- * it hides them and builds the character and result lists. Each OpenPopup_ method activates its
+ * it hides them and builds the character, result and ranking lists. Each OpenPopup_ method activates its
  * pop-up through OpenPopup before calling the pop-up's own setup, so the setup runs on an active
  * object that can start coroutines. ClosePopup removes the top pop-up and moves or hides the
  * background to match.
