@@ -62,6 +62,7 @@ public class MatchTests : GameTest
         Assert.All(rivals, r => Assert.InRange(r.GetCharacterInfo.grade, 1, 11));
         Assert.All(rivals, r => Assert.Contains(Singleton<TableManager>.instance.UserNickNameList, n => n.ToLower() == r.GetCharacterInfo.nickName.ToLower()));
         Assert.Equal(2, MonoBehaviourSingleton<StageList>.instance.GetCurrentStage().GetNPCList.Count);
+        Assert.True(Program.Find("UI_Popup/Pop_CharacterSelect").activeSelf);
     }
 
     [Fact]
