@@ -206,7 +206,7 @@ public class AICharacterNPC : AICharacter
                         {
                             if (AIDebug.instance.GetTargetCharacter == myCharacter)
                             {
-                                enemy.DebugAIInfo("none");
+                                myCharacter.DebugAIInfo("none");
                             }
                         }
                     }
@@ -217,11 +217,7 @@ public class AICharacterNPC : AICharacter
 
     int CompareScore(SelectActionInfo a, SelectActionInfo b)
     {
-        if (a.score < b.score)
-        {
-            return 1;
-        }
-        return -1;
+        return b.score.CompareTo(a.score);
     }
 
     public override void OnAttackEnd()

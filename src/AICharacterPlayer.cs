@@ -122,11 +122,7 @@ public class AICharacterPlayer : AICharacter
 
     int CompareScore(SelectActionInfo a, SelectActionInfo b)
     {
-        if (a.score < b.score)
-        {
-            return 1;
-        }
-        return -1;
+        return b.score.CompareTo(a.score);
     }
 
     public override void OnAttackEnd()
@@ -364,11 +360,7 @@ public class AICharacterPlayer : AICharacter
 
     int CompareDistance(EnemyCollectInfo a, EnemyCollectInfo b)
     {
-        if (a.distance < b.distance)
-        {
-            return 1;
-        }
-        return -1;
+        return a.distance.CompareTo(b.distance);
     }
 
     EnemyCollectInfo GetFindTarget()

@@ -223,6 +223,28 @@ public class MatchTests : GameTest
     }
 
     [Fact]
+    public void ARivalTargetsTheNearestOfItsEnemies()
+    {
+        StartGame();
+        StartMatch();
+        Still();
+        // All alike in HP and damage, the others beyond the alert area but two: the nearer of those is the target.
+        foreach (PlayCharacter c in Play.GetCharacterListLive)
+        {
+            Scene.Set(c, "currentHP", 100f);
+            Scene.Set(c, "currentDamage", 10f);
+            c.transform.position = new Vector3(-10, 0, -10);
+        }
+        Player(1).transform.position = Vector3.zero;
+        Me.transform.position = new Vector3(3, 0, 0);
+        Player(2).transform.position = new Vector3(-6, 0, 0);
+        AICharacterPlayer ai = Player(1).gameObject.GetComponentInChildren<AICharacterPlayer>();
+        ai.SetEnable(true);
+        Engine.Run(0.05f);
+        Assert.Equal(Me.GetPlayerIndex + 1, ai.lastTargetNo);
+    }
+
+    [Fact]
     public void TheLostCharacterCannotBePickedForThirtySeconds()
     {
         StartGame();
