@@ -674,7 +674,7 @@ public class PlayCharacter : MonoBehaviour {
 			var dir = CommonFunc.GetVectorFromDegree(this.transform.rotation.eulerAngles.y);
 			dir = Quaternion.Euler(0f, direction, 0f) * dir;
 
-			weapon.GetComponent<WeaponThrow>().Throw(playerIndex, dir, damage);
+			weapon.GetComponent<WeaponThrow>().Throw(playerIndex, dir, currentDamage);
 		}
 	}
 

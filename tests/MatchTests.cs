@@ -189,13 +189,15 @@ public class MatchTests : GameTest
         PlayCharacter ninja = Me, target = Player(1);
         ninja.transform.position = new Vector3(-10, 0, 0);
         target.transform.position = Vector3.zero;
-        float hp = target.GetHP();
+        float hp = target.GetHP(), baseDamage = ninja.GetDamage();
+        // A knock-out's damage bonus goes with the projectile too.
+        ninja.Killed(Player(6));
         ninja.OnAttackStart(Vector3.zero);
         Engine.Run(0.3f);
         GameObject shuriken = Program.Find("Shuriken(Clone)");
         Engine.RunUntil(() => target.GetHP() < hp, 1f);
         Assert.True(ninja.transform.position.x < -3f);
-        Assert.Equal(hp - ninja.GetDamage(), target.GetHP(), 0);
+        Assert.Equal(hp - baseDamage - Player(6).GetDieDamageBonus, target.GetHP(), 0);
         Engine.Run(1f);
         Assert.True(shuriken == null);
     }
