@@ -101,7 +101,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 				GameObject	nextRed = CharacterRed.transform.GetChild (i).gameObject;
 				if (nextRed.activeSelf) {
 					nextRed.gameObject.SetActive (false);
-					this.characterListNPC [i].GetComponent<TestPlayCharacter>().SetPlayerCharacterInfo (enemyIndex++);
+					nextRed.GetComponent<TestPlayCharacter>().SetPlayerCharacterInfo (enemyIndex++);
 					this.characterListRed.Add (nextRed.GetComponent<PlayCharacter> ());
 					this.characterListLive.Add (nextRed.GetComponent<PlayCharacter> ());
 					this.characterListAll.Add (nextRed.GetComponent<PlayCharacter> ());
@@ -541,6 +541,8 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 		} else if (a.GetCurrenttGemItemCount == b.GetCurrenttGemItemCount) {
 			if (a.GetKillCount < b.GetKillCount) {
 				return 1;
+			} else if (a.GetKillCount == b.GetKillCount) {
+				return 0;
 			}
 		}
 		return -1;
@@ -548,7 +550,7 @@ public class GamePlayManager : MonoBehaviourSingleton<GamePlayManager> {
 
 	void	SendRankingScore( int score )
 	{
-		sendRank = true;
+		sendRank = score > 0;
 		recvRank = false;
 
 		if (score > 0) {
