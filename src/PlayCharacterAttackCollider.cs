@@ -27,7 +27,7 @@ public class PlayCharacterAttackCollider : MonoBehaviour {
 		if(collision.GetComponent<PlayCharacter>() != null) {
 			character.AttackEnemy(collision.GetComponent<PlayCharacter>());
 		}
-		else if(collision.GetComponent<PlayCharacterAttribute>() != null) {
+		else if(collision.GetComponent<PlayCharacterAttribute>() != null && collision.GetComponent<PlayCharacterAttribute>().GetCharacterMain != character) {
 			character.AttackEnemy(collision.GetComponent<PlayCharacterAttribute>().GetCharacterMain);
 		}
 	}
