@@ -46,7 +46,7 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
     //--------------------------------------------------------------------------
     protected virtual void Init()
     {
-        if ( m_Instance == null ) 
+        if ( m_Instance == null || m_Instance == this ) 
         {
             transformS		= transform;
             gameObjectS		= gameObject;

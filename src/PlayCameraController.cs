@@ -19,8 +19,9 @@ public class PlayCameraController : MonoBehaviourSingleton<PlayCameraController>
 
 	Camera	camera;
 
-	void Awake()
+	public override void Awake()
 	{
+		base.Awake();
 		initPos = this.transform.position;
 		camera = GetComponent<Camera> ();
 	}

@@ -24,8 +24,9 @@ public class PlayController : MonoBehaviourSingleton<PlayController>,
 
     private bool onClick;
 
-    void Awake()
+    public override void Awake()
     {
+        base.Awake();
         this.m_inpul_left.SetActive(false);
     }
 

@@ -45,8 +45,9 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
     public int GetMyRank => myRank;
     public int GetMyScore => myScore;
 
-    private void Awake()
+    public override void Awake()
     {
+        base.Awake();
         if (serverType == RankServerType.Server_Test)
         {
             ServerAddress = "http://127.0.0.1:9999/";

@@ -123,8 +123,9 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     Action continueNext;
 
-    private void Awake()
+    public override void Awake()
     {
+        base.Awake();
         for (int i = 0; i < 30; i++)
         {
             GameObject hp = Instantiate(HP_UI.gameObject) as GameObject;
