@@ -126,8 +126,8 @@ public class UIPopupManager : UIPopup
 	}
 
 	/// <summary>
-	/// Returns false when no pop-up was open. While some stay open, the background is placed one
-	/// sibling before the first pop-up still in the stack. Otherwise it is hidden.
+	/// Returns false when no pop-up was open. While some stay open, the background is placed just
+	/// before the new top pop-up, so it covers the pop-ups opened earlier. Otherwise it is hidden.
 	/// </summary>
 	public bool ClosePopup()
 	{
@@ -141,8 +141,9 @@ public class UIPopupManager : UIPopup
 		}
 
 		if (currentPopup.Count > 0) {
-			int siblingIndex = currentPopup [0].transform.GetSiblingIndex ();
-			PopupBG.transform.SetSiblingIndex (siblingIndex - 1);
+			// The background still follows the new top pop-up, so taking its index puts it just before.
+			int siblingIndex = currentPopup [currentPopup.Count - 1].transform.GetSiblingIndex ();
+			PopupBG.transform.SetSiblingIndex (siblingIndex);
 		} else {
 			PopupBG.SetActive (false);
 		}

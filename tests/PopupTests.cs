@@ -227,16 +227,22 @@ public class PopupTests : GameTest
     {
         StartGame();
         bool closed = false;
+        Popups.OpenPopup_Rate();
         Popups.OpenPopup_LevelUp(7, () => closed = true);
         Assert.Contains("gradeText: \"7\"", Show("UI_Popup/Pop_LevelUp"));
-        Run("press Pop_LevelUp OnClose");
-        Assert.True(closed);
-        Assert.False(Open("Pop_LevelUp"));
 
         var answers = new List<int>();
         Popups.OpenPopup_Notice(UIPopupOKStype.OKCancel, 430, answers.Add);
         Assert.DoesNotContain("OKOnly", Show("UI_Popup/Pop_Notice"));
         Run("press Pop_Notice OnOK");
+        // Three were stacked: the background goes back under the new top one, over the first.
+        string popups = Show("UI_Popup");
+        Assert.True(popups.IndexOf("Popup_Rate") < popups.IndexOf("PopupBG") && popups.IndexOf("PopupBG") < popups.IndexOf("Pop_LevelUp"), popups);
+        Run("press Pop_LevelUp OnClose");
+        Assert.True(closed);
+        Assert.False(Open("Pop_LevelUp"));
+        Run("press Popup_Rate OnClosePopup");
+
         Popups.OpenPopup_Notice(UIPopupOKStype.OKCancel, 430, answers.Add);
         Run("press Pop_Notice OnCancel");
         Assert.Equal(new[] { 1, 0 }, answers);
