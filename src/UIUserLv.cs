@@ -73,6 +73,8 @@ public class UIUserLv : MonoBehaviour
             {
                 StartCoroutine(FillGauge(prevGrade, startExp, addExp, nextExp, finish));
             }
+            else if (finish != null)
+                finish();
         }
     }
 

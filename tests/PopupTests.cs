@@ -248,5 +248,11 @@ public class PopupTests : GameTest
         Assert.Equal(new[] { 1, 0 }, answers);
         Assert.False(Open("Pop_Notice"));
         Assert.False(Open("PopupBG"));
+
+        // The level bar hidden, as a new match hides it: the level-up display is not waited for.
+        bool shown = false;
+        MonoBehaviourSingleton<UIManager>.instance.ShowLvExp(false);
+        MonoBehaviourSingleton<UIManager>.instance.GetLvExp.ShowGetExp(1, 0, 150, () => shown = true);
+        Assert.True(shown);
     }
 }
