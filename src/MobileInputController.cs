@@ -153,6 +153,8 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
         Vertical = PointPosition.y;
 
         Background.transform.position += over;
+        // The overshoot is applied once; the next drag measures it again.
+        over = Vector3.zero;
         // Re-anchoring after each shift keeps the next drag measured from the moved background.
         startBackPosition = Background.transform.position;
     }

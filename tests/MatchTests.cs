@@ -106,6 +106,9 @@ public class MatchTests : GameTest
         Run("pointer down 300 300 PlayController");
         Run("pointer drag 400 300 PlayController");
         Engine.Run(0.3f);
+        // Held past the pad's edge, the pad trails the finger and does not run on past it.
+        Vector3 finger = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(new Vector3(400, 300, 0));
+        Assert.True(Program.Find("PlayController/Background").transform.position.x < finger.x);
         Run("pointer up 400 300 PlayController");
         Engine.Run(0.5f);
         Vector3 moved = Me.transform.position - start;
