@@ -32,6 +32,7 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
     Vector3 over;
     Vector3 moveOver;
     bool useJoypad = false;
+    bool pressed = false;
 
     Action<Vector3> finishDrag;
     #endregion
@@ -110,8 +111,10 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
     }
     public void OnEndDrag(PointerEventData eventData)           //드래그 끝나면 원점 이동하고 핸들 원위치 컨트롤도 원심복귀
     {
-        if (!useJoypad)
+        // A release sends both end-drag and pointer-up here; only the first one of a press counts.
+        if (!useJoypad || !pressed)
             return;
+        pressed = false;
 
         // The direction is captured before the reset below moves the knob back to the background.
         var dir = Knob.GetComponent<RectTransform>().localPosition - Background.position;
@@ -134,6 +137,7 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
         var pos = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(eventData.position);
         pos.z = Background.position.z;
         Background.position = pos;
+        pressed = true;
         // Anchoring here makes later drag offsets relative to the press point, and the immediate
         // OnDrag places the knob under the touch.
         startBackPosition = Background.transform.position;

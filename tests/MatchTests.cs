@@ -103,6 +103,8 @@ public class MatchTests : GameTest
         StartMatch();
         Still();
         Vector3 start = Me.transform.position;
+        var releases = new List<Vector3>();
+        Program.Find("PlayController").GetComponent<MobileInputController>().SetFinishDragEvent(releases.Add);
         Run("pointer down 300 300 PlayController");
         Run("pointer drag 400 300 PlayController");
         Engine.Run(0.3f);
@@ -110,6 +112,8 @@ public class MatchTests : GameTest
         Vector3 finger = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(new Vector3(400, 300, 0));
         Assert.True(Program.Find("PlayController/Background").transform.position.x < finger.x);
         Run("pointer up 400 300 PlayController");
+        // One release, one knob offset, to the right.
+        Assert.True(releases.Count == 1 && releases[0].x > 0 && releases[0].y == 0, string.Join(" ", releases));
         Engine.Run(0.5f);
         Vector3 moved = Me.transform.position - start;
         Assert.True(moved.x > 3f && Mathf.Abs(moved.z) < 0.1f, "pad: " + moved);
