@@ -117,7 +117,7 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
         pressed = false;
 
         // The direction is captured before the reset below moves the knob back to the background.
-        var dir = Knob.GetComponent<RectTransform>().localPosition - Background.position;
+        var dir = Knob.GetComponent<RectTransform>().position - Background.position;
 
         PointPosition = new Vector2(0, 0);
         Background.position = InitPos;
