@@ -39,7 +39,7 @@ public class UINumericChange : MonoBehaviour
         float time = 0;
         while (true)
         {
-            int amount = (int)Mathf.Lerp(current, number, time);
+            int amount = (int)Mathf.Lerp(current, number, time / 0.2f);
             textField.text = amount.ToString();
             time += 0.016666f;
 
