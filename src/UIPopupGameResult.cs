@@ -50,7 +50,7 @@ public class UIPopupGameResult : UIPopup
 	GameResultInfo resultInfo;
 
 	/// <summary>
-	/// Set by Open when a recording exists, so that re-enabling the popup restarts the GIF preview.
+	/// Set by Open to whether a recording exists, so that re-enabling the popup restarts the GIF preview.
 	/// </summary>
 	bool recordingFlag = false;
     
@@ -145,6 +145,7 @@ public class UIPopupGameResult : UIPopup
 
 			// シェアボタン非表示
 			ShareUI.SetActive (false);
+			recordingFlag = false;
 		}
 
 		// Delays the reward icons by one second after the popup opens.
