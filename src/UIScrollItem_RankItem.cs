@@ -43,9 +43,9 @@ public class UIScrollItem_RankItem : ReuseScroller.BaseCell<HighscoreRankUserInf
     // update cell info
     public override void UpdateContent(HighscoreRankUserInfo info)
     {
-        RankText.text = info.Rank.ToString();
+        RankText.text = info.Rank == 0 ? "-" : info.Rank.ToString();
         UserNameText.text = info.UserName;
-        ScoreText.text = info.Score.ToString();
+        ScoreText.text = info.Rank == 0 ? "-" : info.Score.ToString();
 
         if (CountriesFlags.countryCodes_NamesMapping.ContainsKey(info.CountryCode))
         {
