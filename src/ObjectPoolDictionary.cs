@@ -55,7 +55,7 @@ public class ObjectPoolDictionary<T,K> where K : class
         List<T> idList     = new List<T>();
         foreach (T key in dictObject.Keys) 
         {
-            if(dictObject[key] == null)
+            if(dictObject[key] == null || dictObject[key].Equals(null))
                 idList.Add(key);
         }
 

@@ -69,5 +69,11 @@ public class EditorTests : GameTest
         dict.Add(4, "c");
         dict.RefineNull();
         Assert.Equal(new List<string> { "c" }, new List<string>(dict.Values));
+        // A destroyed engine object is not a null reference, yet it counts as null.
+        var objects = new ObjectPoolDictionary<int, UnityEngine.GameObject>();
+        objects.Add(1, new UnityEngine.GameObject("gone"));
+        UnityEngine.Object.DestroyImmediate(objects.Find(1));
+        objects.RefineNull();
+        Assert.Equal(0, objects.Count);
     }
 }
