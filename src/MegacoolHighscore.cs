@@ -12,9 +12,12 @@ public class MegacoolHighscore : MonoBehaviourSingleton<MegacoolHighscore>
 
     public void Setup()
     {
-        // The three characters after the first '-' in the OS description are parsed as an integer,
-        // and ready is set only when that number is at least 20.
-        if (int.Parse(SystemInfo.operatingSystem.Substring(SystemInfo.operatingSystem.IndexOf("-") + 1, 3)) >= 20)
+        // Up to three characters after the first '-' in the OS description (the first three when it has
+        // none) are parsed as an integer, and ready is set only when that number is at least 20; when
+        // they are no number, ready stays false.
+        string os = SystemInfo.operatingSystem;
+        int start = os.IndexOf("-") + 1, version;
+        if (int.TryParse(os.Substring(start, Math.Min(3, os.Length - start)), out version) && version >= 20)
         {
             ready = true;
         }
