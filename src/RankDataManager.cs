@@ -201,6 +201,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestSendScoreWWW Error");
+                    sendResult?.Invoke(0);
                 }
             }
         }
@@ -278,6 +279,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestGetMyRankWWW Error");
+                    sendResult?.Invoke(0);
                 }
             }
         }
@@ -392,6 +394,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestGetRankListWWW Error");
+                    sendResult?.Invoke(null);
                 }
             }
         }
