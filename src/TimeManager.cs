@@ -59,7 +59,7 @@ public class TimeManager: MonoBehaviourSingleton<TimeManager>
     {
         if (pause == false)
         {
-            this.pausedTime = this.GetCurrentTime() - pauseTime;
+            this.pausedTime = pauseTime > 0 ? this.GetCurrentTime() - pauseTime : 0;
         }
         else
         {
