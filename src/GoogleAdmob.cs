@@ -127,6 +127,7 @@ public class GoogleAdmob : MonoBehaviourSingleton<GoogleAdmob>
         }
         else
         {
+            interstitial.Destroy();
             RequestInterstitial();
             if(finishInterstitial != null)
                 finishInterstitial(0);

@@ -119,6 +119,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestCheckUserKeyWWW Error");
+                    sendResult?.Invoke(0, null);
                 }
             }
         }
@@ -458,6 +459,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestChangeNickNameWWW Error");
+                    sendResult?.Invoke(0);
                 }
             }
         }
@@ -532,6 +534,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestGetPrevSeasonWWW Error");
+                    sendResult?.Invoke(0, 0);
                 }
             }
         }
@@ -596,6 +599,7 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 catch (Exception ex)
                 {
                     Debug.LogError("RequestGetSeasonInfoWWW Error");
+                    sendResult?.Invoke(0);
                 }
             }
         }
