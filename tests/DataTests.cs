@@ -1,4 +1,4 @@
-// Issue 2: the save data, the shipped tables and the user key, through the game's own classes.
+// The save data, the shipped tables and the user key, through the game's own classes.
 using System;
 using System.Linq;
 using UnityEngine;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xunit;
 
-// The stage editor scene (G15) and the pooling helpers (G16).
+// The stage editor scene and the pooling helpers.
 public class EditorTests : GameTest
 {
     // The camera hangs straight above the origin, 20 high, orthographic size 10: StageItem1 at the origin is the screen's centre.

@@ -1,4 +1,4 @@
-// G1: the game starts on the host's scene and the main screen comes up; a relaunch keeps the save.
+// The game starts on the host's scene and the main screen comes up; a relaunch keeps the save.
 using System.Linq;
 using System.Reflection;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// G3-G9: a match from the start button to the result pop-up, played through the game's own code; and the rules it rests on.
+// A match from the start button to the result pop-up, played through the game's own code; and the rules it rests on.
 using System;
 using System.Collections.Generic;
 using System.IO;

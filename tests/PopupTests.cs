@@ -1,4 +1,4 @@
-// The main screen's pop-ups: shop, ranking board, nickname change, rate, level-up and notice (G10-G13).
+// The main screen's pop-ups: shop, ranking board, nickname change, rate, level-up and notice.
 using System;
 using System.Collections.Generic;
 using System.IO;
