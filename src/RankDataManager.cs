@@ -89,19 +89,19 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 1)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 1)
                             {
-                                string state = array[num++];
-                                sendResult?.Invoke(1, state);
+                                string nickNameNo = fields[index++];
+                                sendResult?.Invoke(1, nickNameNo);
                             }
                             else
                             {
-                                sendResult?.Invoke(num2, null);
+                                sendResult?.Invoke(result, null);
                                 yield break;
                             }
                         }
@@ -164,23 +164,23 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 0)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 0)
                             {
                                 sendResult?.Invoke(0);
                                 yield break;
                             }
-                            else if (num2 == 1)
+                            else if (result == 1)
                             {
-                                int num3 = int.Parse(array[num++]);
-                                int num4 = int.Parse(array[num++]);
+                                int newRank = int.Parse(fields[index++]);
+                                int newScore = int.Parse(fields[index++]);
                                 myRankPrev = myRank;
-                                myRank = num3;
-                                myScore = num4;
+                                myRank = newRank;
+                                myScore = newScore;
 
                                 sendResult?.Invoke(1);
 
@@ -242,25 +242,25 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 0)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 0)
                             {
                                 sendResult?.Invoke(0);
                                 yield break;
                             }
-                            else if (num2 == 1)
+                            else if (result == 1)
                             {
-                                int num3 = int.Parse(array[num++]);
-                                int num4 = int.Parse(array[num++]);
+                                int rank = int.Parse(fields[index++]);
+                                int score = int.Parse(fields[index++]);
                                 myRankPrev = myRank;
-                                myRank = num3;
-                                myScore = num4;
+                                myRank = rank;
+                                myScore = score;
 
-                                sendResult?.Invoke(num3);
+                                sendResult?.Invoke(rank);
 
                                 refreshRankListFlag = true;
                                 yield break;
@@ -330,12 +330,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 0)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 0)
                             {
                                 if (rankList != null)
                                 {
@@ -345,31 +345,31 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                                 sendResult?.Invoke(null);
                                 yield break;
                             }
-                            else if (num2 == 1)
+                            else if (result == 1)
                             {
-                                int num3 = int.Parse(array[num++]);
-                                int num4 = int.Parse(array[num++]);
-                                int num5 = int.Parse(array[num++]);
+                                int pageCurrent = int.Parse(fields[index++]);
+                                int pageMax = int.Parse(fields[index++]);
+                                int userCount = int.Parse(fields[index++]);
                                 if (rankList == null)
                                 {
                                     rankList = new HighscoreRankInfo();
                                 }
 
-                                rankList.pageCurrent = num3;
-                                rankList.pageMax = num4;
+                                rankList.pageCurrent = pageCurrent;
+                                rankList.pageMax = pageMax;
                                 rankList.rankUserList.Clear();
-                                for (int i = 0; i < num5; i++)
+                                for (int i = 0; i < userCount; i++)
                                 {
                                     var rankInfo = new HighscoreRankUserInfo();
-                                    string userKey = array[num++];
+                                    string userKey = fields[index++];
                                     string nickName = userKey.Substring(12);
                                     string countryCode = userKey.Substring(10, 2);
 
                                     rankInfo.UserKey = userKey;
                                     rankInfo.UserName = System.Text.Encoding.UTF8.GetString(Convert.FromBase64String(nickName));
                                     rankInfo.CountryCode = countryCode;
-                                    rankInfo.Rank = int.Parse(array[num++]);
-                                    rankInfo.Score = int.Parse(array[num++]);
+                                    rankInfo.Rank = int.Parse(fields[index++]);
+                                    rankInfo.Score = int.Parse(fields[index++]);
                                     rankList.rankUserList.Add(rankInfo);
                                 }
                                 sendResult?.Invoke(rankList);
@@ -437,12 +437,12 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            sendResult?.Invoke(num2);
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            sendResult?.Invoke(result);
                             yield break;
                         }
                         else
@@ -500,21 +500,21 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 0)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 0)
                             {
                                 sendResult?.Invoke(0, 0);
                                 yield break;
                             }
-                            else if (num2 == 1)
+                            else if (result == 1)
                             {
-                                int num3 = int.Parse(array[num++]);
-                                int num4 = int.Parse(array[num++]);
-                                sendResult?.Invoke(num3, num4);
+                                int rank = int.Parse(fields[index++]);
+                                int score = int.Parse(fields[index++]);
+                                sendResult?.Invoke(rank, score);
 
                                 refreshRankListFlag = true;
                                 yield break;
@@ -566,20 +566,20 @@ public class RankDataManager : MonoBehaviourSingleton<RankDataManager>
                 {
                     if (webData.downloadHandler.text.Length > 0)
                     {
-                        string[] array = webData.downloadHandler.text.Split('&');
-                        if (array.Length != 0)
+                        string[] fields = webData.downloadHandler.text.Split('&');
+                        if (fields.Length != 0)
                         {
-                            int num = 0;
-                            int num2 = int.Parse(array[num++]);
-                            if (num2 == 0)
+                            int index = 0;
+                            int result = int.Parse(fields[index++]);
+                            if (result == 0)
                             {
                                 sendResult?.Invoke(0);
                                 yield break;
                             }
-                            else if (num2 == 1)
+                            else if (result == 1)
                             {
-                                int num3 = int.Parse(array[num++]);
-                                sendResult?.Invoke(num3);
+                                int season = int.Parse(fields[index++]);
+                                sendResult?.Invoke(season);
 
                                 refreshRankListFlag = true;
                                 yield break;
