@@ -74,18 +74,18 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
         gamePlayInfo.characterMy.team                   = PlayerID.blue;
         gamePlayInfo.characterMy.playerIndex            = 0;
 
-        List<int> list = new List<int>();
+        List<int> characterNoList = new List<int>();
         for(int i = 0; i < MonoBehaviourSingleton<CharacterList>.instance.GetList.Count; ++i)
         {
-            list.Add(i + 1);
+            characterNoList.Add(i + 1);
         }
 
         for(int i = 0; i < MonoBehaviourSingleton<GamePlayConfig>.instance.GetGamePlayerNum - 1; ++i)
         {
             GamePlayCharacterInfo characterEnemy    = new GamePlayCharacterInfo();
-            int characterNoIndex                    = Random.Range(0, list.Count);
-            characterEnemy.characterNo              = list[characterNoIndex];
-            list.RemoveAt(characterNoIndex);
+            int characterNoIndex                    = Random.Range(0, characterNoList.Count);
+            characterEnemy.characterNo              = characterNoList[characterNoIndex];
+            characterNoList.RemoveAt(characterNoIndex);
 
             characterEnemy.grade                    = Random.Range(Mathf.Max(1, gamePlayInfo.characterMy.grade - 10), Mathf.Min(gamePlayInfo.characterMy.grade + 10, Singleton<TableManager>.instance.LvExpList.Count));
             characterEnemy.nickName                 = Singleton<TableManager>.instance.GetNickName();
@@ -147,7 +147,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
 
         if(Application.internetReachability != NetworkReachability.NotReachable)
         {
-            MonoBehaviourSingleton<RankDataManager>.instance.RequestCheckUserKey(userKey, (sendResult, getNickName) => 
+            MonoBehaviourSingleton<RankDataManager>.instance.RequestCheckUserKey(userKey, (sendResult, nickNameNo) => 
             {
                 if(sendResult == -1)
                 {
@@ -158,7 +158,7 @@ public class GameManager : MonoBehaviourSingleton<GameManager>
                 }
                 else if(sendResult == 1)
                 {
-                    Immortal<UserDataManager>.instance.SetNickName("Player" + getNickName);
+                    Immortal<UserDataManager>.instance.SetNickName("Player" + nickNameNo);
 
                     UIMessage message             = new UIMessage();
                     message.messageID             = UIMessageDefine.ChangeNickName;
