@@ -9,20 +9,20 @@ public class GenerateUserIndex
         string code = "";
         string alphabetNumeric = "ABCDEFGHIJKLMNPQRSTUVWXYZ123456789";
 
-        int flag = alphabetNumeric.Length;
+        int radix = alphabetNumeric.Length;
 
-        List<int> val = new List<int>();
+        List<int> digits = new List<int>();
         do
         {
-            val.Add(inputNo % flag);
-            inputNo = (int)Mathf.Floor(inputNo / flag);
+            digits.Add(inputNo % radix);
+            inputNo = (int)Mathf.Floor(inputNo / radix);
         }
         while (inputNo > 0);
 
-        for (int j = 0; j < fillCount - val.Count; j++)
+        for (int j = 0; j < fillCount - digits.Count; j++)
             code = code + "0";
-        for (int j = val.Count - 1; j >= 0; j--)
-            code = code + alphabetNumeric[val[j]].ToString();
+        for (int j = digits.Count - 1; j >= 0; j--)
+            code = code + alphabetNumeric[digits[j]].ToString();
 
         return code;
     }
