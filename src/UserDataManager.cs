@@ -96,8 +96,8 @@ public class UserDataManager : Immortal<UserDataManager>
 
     public string GetFullUserKey()
     {
-        var b = System.Text.Encoding.UTF8.GetBytes(userData.nickName);
-        return userData.UserKey + Convert.ToBase64String(b);
+        var nickNameBytes = System.Text.Encoding.UTF8.GetBytes(userData.nickName);
+        return userData.UserKey + Convert.ToBase64String(nickNameBytes);
     }
 
     public string GetCountryCode()
@@ -187,11 +187,11 @@ public class UserDataManager : Immortal<UserDataManager>
         int upgradeGrade = 1;
         bool find = false;
         
-        foreach (var list in Singleton<TableManager>.instance.LvExpList)
+        foreach (var lvExp in Singleton<TableManager>.instance.LvExpList)
         {
-            if (userData.exp < list.Value)
+            if (userData.exp < lvExp.Value)
             {
-                upgradeGrade = list.Key - 1;
+                upgradeGrade = lvExp.Key - 1;
                 find = true;
                 break;
             }
@@ -266,11 +266,11 @@ public class UserDataManager : Immortal<UserDataManager>
         return true;
     }
 
-    public UserCharacterInfo GetCharacterInfo(int characterIndex)
+    public UserCharacterInfo GetCharacterInfo(int characterNo)
     {
         for (int i = 0; i < userData.characterList.Count; i++)
         {
-            if (userData.characterList[i].characterNo == characterIndex)
+            if (userData.characterList[i].characterNo == characterNo)
             {
                 return userData.characterList[i];
             }
@@ -278,13 +278,13 @@ public class UserDataManager : Immortal<UserDataManager>
         return null;
     }
 
-    public void AddNewCharacter(int characterIndex)
+    public void AddNewCharacter(int characterNo)
     {
-        var character = GetCharacterInfo(characterIndex);
+        var character = GetCharacterInfo(characterNo);
         if (character == null)
         {
             character = new UserCharacterInfo();
-            character.characterNo = characterIndex;
+            character.characterNo = characterNo;
             character.lv = 1;
             userData.characterList.Add(character);
 
