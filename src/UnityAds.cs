@@ -22,29 +22,29 @@ public class UnityAds : MonoBehaviourSingleton<UnityAds>
         Advertisement.Initialize("YOUR_UNITY_ADS_GAME_ID");
     }
 
-    public bool CheckReady(AdsType placementId)
+    public bool CheckReady(AdsType adsType)
     {
         string placementName = "";
-        if (placementId == AdsType.gameCharacterTry)
+        if (adsType == AdsType.gameCharacterTry)
             placementName = "Character_Trial";
-        else if (placementId == AdsType.gameendSkip)
+        else if (adsType == AdsType.gameendSkip)
             placementName = "Interstitial01";
-        else if (placementId == AdsType.gameendDouble)
+        else if (adsType == AdsType.gameendDouble)
             placementName = "GameEndDouble";
 
         return Advertisement.IsReady(placementName);
     }
 
-    public void ShowRewardedAd(AdsType placementId, Action<int> result)
+    public void ShowRewardedAd(AdsType adsType, Action<int> result)
     {
         showAdsEnd = result;
 
         string placementName = "";
-        if (placementId == AdsType.gameCharacterTry)
+        if (adsType == AdsType.gameCharacterTry)
             placementName = "Character_Trial";
-        else if (placementId == AdsType.gameendSkip)
+        else if (adsType == AdsType.gameendSkip)
             placementName = "Interstitial01";
-        else if (placementId == AdsType.gameendDouble)
+        else if (adsType == AdsType.gameendDouble)
             placementName = "GameEndDouble";
 
         if (Advertisement.IsReady(placementName))
