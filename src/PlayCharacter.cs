@@ -314,9 +314,9 @@ public class PlayCharacter : MonoBehaviour {
 	}
 
 	public void Show() {
-		GameObject obj = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(EffectManager.EffectType.SpawnCloud);
-		obj.transform.position = transform.position;
-		obj.GetComponent<Effect>().StartPlay();
+		GameObject effect = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(EffectManager.EffectType.SpawnCloud);
+		effect.transform.position = transform.position;
+		effect.GetComponent<Effect>().StartPlay();
 		CharacterIns.SetActive(true);
 	}
 
@@ -596,9 +596,9 @@ public class PlayCharacter : MonoBehaviour {
 		}
 		currentHP = 0;
 
-		GameObject obj = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(EffectManager.EffectType.PlayerDieCloud);
-		obj.transform.position = transform.position;
-		obj.GetComponent<Effect>().StartPlay();
+		GameObject effect = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(EffectManager.EffectType.PlayerDieCloud);
+		effect.transform.position = transform.position;
+		effect.GetComponent<Effect>().StartPlay();
 
 		// gem create
 		if(MonoBehaviourSingleton<GamePlayManager>.instance.DropItem != null ) {
