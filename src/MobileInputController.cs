@@ -41,13 +41,13 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
     {
         InitPos = Background.position;
 
-        // pos2 is half the background size, scaled by the screen height relative to 1080. Adding
+        // halfSize is half the background size, scaled by the screen height relative to 1080. Adding
         // it to the background's screen point and converting back gives the world offset to its
         // corner.
-        Vector3 pos2 = new Vector3(Background.rect.size.x * 0.5f * (Screen.height / 1080f), Background.rect.size.y * 0.5f * (Screen.height / 1080f), 0f);
-        Vector3 pos1 = MonoBehaviourSingleton<UIManager>.instance.GetWorldToScreenPosition(Background.transform.position);
+        Vector3 halfSize = new Vector3(Background.rect.size.x * 0.5f * (Screen.height / 1080f), Background.rect.size.y * 0.5f * (Screen.height / 1080f), 0f);
+        Vector3 backScreenPos = MonoBehaviourSingleton<UIManager>.instance.GetWorldToScreenPosition(Background.transform.position);
 
-        controllerSize = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(pos1 + pos2) - Background.transform.position;
+        controllerSize = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(backScreenPos + halfSize) - Background.transform.position;
         controllerSize *= Background.localScale.x;   //부모의 크기가 아니면 x값을 사용
 
         Debug.Log("Controller Size " + controllerSize);
@@ -84,8 +84,8 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
         if (!useJoypad)
             return;
 
-        var positionx = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(eventData.position);
-        Vector2 pos = positionx - startBackPosition;
+        var dragPos = MonoBehaviourSingleton<UIManager>.instance.GetScreenToWorldPosition(eventData.position);
+        Vector2 pos = dragPos - startBackPosition;
 
         // Each axis is divided by its own extent. For example, extent (2, 1) and drag (1, 1) give
         // (0.5, 1), whose length is above 1, so the next step normalizes it to about (0.45, 0.89).
@@ -103,11 +103,11 @@ public class MobileInputController : MonoBehaviour, IBeginDragHandler, IDragHand
 
         PointPosition = PointPosition.magnitude > 1 ? PointPosition.normalized : PointPosition;
 
-        Vector3 a = new Vector2(PointPosition.x * ((Background.rect.size.x - Knob.rect.size.x) / 2) * offset + Background.position.x, PointPosition.y * ((Background.rect.size.y - Knob.rect.size.y) / 2) * offset + Background.position.y);
+        Vector3 knobOffset = new Vector2(PointPosition.x * ((Background.rect.size.x - Knob.rect.size.x) / 2) * offset + Background.position.x, PointPosition.y * ((Background.rect.size.y - Knob.rect.size.y) / 2) * offset + Background.position.y);
 
         // The knob offset stays within 80% of the extent on each axis.
-        a = PointPosition * (controllerSize * 0.8f);
-        Knob.position = Background.position + a;
+        knobOffset = PointPosition * (controllerSize * 0.8f);
+        Knob.position = Background.position + knobOffset;
     }
     public void OnEndDrag(PointerEventData eventData)           //드래그 끝나면 원점 이동하고 핸들 원위치 컨트롤도 원심복귀
     {
