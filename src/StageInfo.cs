@@ -116,14 +116,14 @@ public class StageInfo : MonoBehaviour
 
         for (int i = 0; i < spawnList.Count; i++)
         {
-            Vector3 posServer = spawnList[i].transform.position;
+            Vector3 spawnPos = spawnList[i].transform.position;
 
             for (int j = 0; j < playerCharacterList.Count; j++)
             {
-                Vector3 posClient = playerCharacterList[j].gameObject.transform.position;
+                Vector3 characterPos = playerCharacterList[j].gameObject.transform.position;
 
-                if (posServer.x - spawnZoneWidth < posClient.x && posServer.x + spawnZoneWidth > posClient.x &&
-                            posServer.z - spawnZoneWidth < posClient.z && posServer.z + spawnZoneWidth > posClient.z)
+                if (spawnPos.x - spawnZoneWidth < characterPos.x && spawnPos.x + spawnZoneWidth > characterPos.x &&
+                            spawnPos.z - spawnZoneWidth < characterPos.z && spawnPos.z + spawnZoneWidth > characterPos.z)
                 {
                     spawnList.RemoveAt(i);
                     playerCharacterList.RemoveAt(j);
