@@ -303,18 +303,18 @@ public class AICharacterPlayer : AICharacter
 
         var enemies = GamePlayManager.instance.GetCharacterListLive;
         emeyInfoDebug = new EnemyCollectInfo[enemies.Count];
-        for (int y = 0; y < enemies.Count; ++y)
+        for (int i = 0; i < enemies.Count; ++i)
         {
-            if (enemies[y] == myCharacter)
+            if (enemies[i] == myCharacter)
             {
                 continue;
             }
             EnemyCollectInfo eci = new EnemyCollectInfo();
-            Vector3 v = enemies[y].transform.position - myCharacter.transform.position;
+            Vector3 v = enemies[i].transform.position - myCharacter.transform.position;
             v.y = 0.0f;
             eci.distance = v.magnitude;
-            eci.character = enemies[y];
-            eci.point = myCharacter.GetDamage() - enemies[y].GetDamage() * (enemies[y].GetHP() / myCharacter.GetHP());
+            eci.character = enemies[i];
+            eci.point = myCharacter.GetDamage() - enemies[i].GetDamage() * (enemies[i].GetHP() / myCharacter.GetHP());
 
             string targetStr = "";
             if (eci.point < TargetJudgeMin)
@@ -344,7 +344,7 @@ public class AICharacterPlayer : AICharacter
             if (eci.distance < surrounding)
             {
                 enemyListSurroundingArea.Add(eci);
-                emeyInfoDebug[y] = eci;
+                emeyInfoDebug[i] = eci;
             }
 
             if (AIDebug.instance.GetTargetCharacter == myCharacter)
