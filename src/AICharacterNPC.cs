@@ -119,12 +119,12 @@ public class AICharacterNPC : AICharacter
                                 actionScore[t] = actionList[t].defalutScore;
                                 if (dis <= AttackRange)
                                 {
-                                    actionScore[t] += actionList[t].decisionList[0].score;
+                                    actionScore[t] += actionList[t].decisionList[(int)AIDecisionType.AttackRange].score;
                                 }
                                 if (dis <= TargetRange)
                                 {
-                                    actionScore[t] += actionList[t].decisionList[1].score;
-                                    actionScore[t] += actionList[t].stateList[1].score;
+                                    actionScore[t] += actionList[t].decisionList[(int)AIDecisionType.TargetRange].score;
+                                    actionScore[t] += actionList[t].stateList[(int)AIStateType.Warning].score;
                                     if (changeRangeWarning == false)
                                     {
                                         changeRangeWarning = true;
@@ -133,11 +133,11 @@ public class AICharacterNPC : AICharacter
                                 }
                                 else
                                 {
-                                    actionScore[t] += actionList[t].stateList[0].score;
+                                    actionScore[t] += actionList[t].stateList[(int)AIStateType.Normal].score;
                                 }
                                 if (Hp <= myCharacter.GetHP(RunAwayHP))
                                 {
-                                    actionScore[t] += actionList[t].decisionList[2].score;
+                                    actionScore[t] += actionList[t].decisionList[(int)AIDecisionType.LowHP].score;
                                 }
                             }
 

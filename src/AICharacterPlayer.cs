@@ -166,11 +166,11 @@ public class AICharacterPlayer : AICharacter
                 }
                 if (Hp <= myCharacter.GetHP(RunAwayHP))
                 {
-                    actionScore[t] += actionList[t].stateList[1].score;
+                    actionScore[t] += actionList[t].stateList[(int)AIStateType.Warning].score;
                 }
                 else
                 {
-                    actionScore[t] += actionList[t].stateList[0].score;
+                    actionScore[t] += actionList[t].stateList[(int)AIStateType.Normal].score;
                 }
             }
 
