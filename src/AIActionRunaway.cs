@@ -57,7 +57,7 @@ public class AIActionRunaway : AIActionBase
         Vector3 dir            = CommonFunc.GetVectorFromDegree(degree);
         float normalDegree;
 
-        if(CheckWall2(dir, out normalDegree))
+        if(RaycastWall(dir, out normalDegree))
         {
             float leftAngle     = CommonFunc.GetDegreeAbs(normalDegree + 90.0f);
             float rightAngle    = CommonFunc.GetDegreeAbs(normalDegree - 90.0f);
@@ -78,7 +78,7 @@ public class AIActionRunaway : AIActionBase
         return moveDir;
     }
 
-    bool CheckWall2(Vector3 dir, out float normalDegree)
+    bool RaycastWall(Vector3 dir, out float normalDegree)
     {
         normalDegree = 0;
         int layer               = LayerMask.NameToLayer("Wall");
