@@ -39,15 +39,15 @@ public class StageList : MonoBehaviourSingleton<StageList>
             GameObject.Destroy(this.transform.GetChild(i).gameObject);
         }
 
-        GameObject obj = GameObject.Instantiate(stageList[stageNo - 1]);
-        obj.transform.parent = this.transform;
-        obj.transform.localPosition = Vector3.zero;
-        obj.transform.localRotation = Quaternion.Euler(0, 0, 0);
-        obj.SetActive(true);
+        GameObject stage = GameObject.Instantiate(stageList[stageNo - 1]);
+        stage.transform.parent = this.transform;
+        stage.transform.localPosition = Vector3.zero;
+        stage.transform.localRotation = Quaternion.Euler(0, 0, 0);
+        stage.SetActive(true);
 
-        this.selectStage = obj.GetComponent<StageInfo>();
+        this.selectStage = stage.GetComponent<StageInfo>();
 
-        return obj.GetComponent<StageInfo>();
+        return stage.GetComponent<StageInfo>();
     }
 
     public StageInfo GetCurrentStage()
