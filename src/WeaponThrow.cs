@@ -128,9 +128,9 @@ public class WeaponThrow : MonoBehaviour
 
         if (destroyEffect != null)
         {
-            GameObject obj = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(destroyEffect.GetComponent<Effect>().GetEffectType());
-            obj.transform.position = this.transform.position;
-            obj.GetComponent<Effect>().StartPlay(true);
+            GameObject effect = MonoBehaviourSingleton<EffectManager>.instance.GetEffect(destroyEffect.GetComponent<Effect>().GetEffectType());
+            effect.transform.position = this.transform.position;
+            effect.GetComponent<Effect>().StartPlay(true);
         }
     }
 
