@@ -61,9 +61,9 @@ public class EffectManager : MonoBehaviourSingleton<EffectManager>
             }
             else
             {
-                List<GameObject> newClone = new List<GameObject>();
-                newClone.Add(clone);
-                EffectPool.Add(type, newClone);
+                List<GameObject> clones = new List<GameObject>();
+                clones.Add(clone);
+                EffectPool.Add(type, clones);
             }
         }
     }
