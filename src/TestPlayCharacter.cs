@@ -43,15 +43,15 @@ public class TestPlayCharacter : PlayCharacter {
 
     public void SetPlayerCharacterInfo(int playerIndex)
     {
-        GamePlayCharacterInfo character = new GamePlayCharacterInfo();
+        GamePlayCharacterInfo info = new GamePlayCharacterInfo();
         this.characterBase = this.transform;
 
-        character.characterNo = CharacterNo;
-        character.team = PlayerID.red;
-        character.grade = 1;
-        character.nickName = "Player";
-        character.playerIndex = playerIndex;
-        this.characterInfo = character;
+        info.characterNo = CharacterNo;
+        info.team = PlayerID.red;
+        info.grade = 1;
+        info.nickName = "Player";
+        info.playerIndex = playerIndex;
+        this.characterInfo = info;
 
 
         this.CreateCharacter(CharacterNo, true);
