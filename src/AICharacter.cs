@@ -18,9 +18,9 @@ public class AICharacter : MonoBehaviour
     }
 
     //--------------------------------------------------------------------------
-    public void InitInfo(PlayCharacter my)
+    public void InitInfo(PlayCharacter character)
     {
-        myCharacter         = my;
+        myCharacter         = character;
 
         AIActionStand actionStand   = new AIActionStand();
         actionStand.SetCharacter(myCharacter);
