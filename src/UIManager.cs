@@ -96,7 +96,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
     GameObject killInfo_Base;
 
     List<UIPlayerkillInfo> UIKillList = new List<UIPlayerkillInfo>();
-    int currentUISkillIndex;
+    int currentUIKillIndex;
 
 
     [SerializeField]
@@ -293,9 +293,9 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         return camera.ScreenToWorldPoint(screenPos);
     }
 
-    public Vector3 GetWorldToScreenPosition(Vector3 screenPos)
+    public Vector3 GetWorldToScreenPosition(Vector3 worldPos)
     {
-        return camera.WorldToScreenPoint(screenPos);
+        return camera.WorldToScreenPoint(worldPos);
     }
 
     public void Reset()
@@ -426,7 +426,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void SetGameTime(int remainTime)
     {
-        int min = (int)(remainTime / 60);
+        int min = remainTime / 60;
         int sec = (remainTime % 60);
 
         string time = "";
@@ -448,12 +448,12 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void SetKillInfo(string killUserName, string KilledUserName)
     {
-        if (currentUISkillIndex == UIKillList.Count)
+        if (currentUIKillIndex == UIKillList.Count)
         {
             return;
         }
 
-        UIPlayerkillInfo info = UIKillList[currentUISkillIndex++];
+        UIPlayerkillInfo info = UIKillList[currentUIKillIndex++];
         info.gameObject.SetActive(true);
 
         info.SetInfo(killUserName, KilledUserName);
@@ -461,7 +461,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
     public void HideKillInfo()
     {
-        currentUISkillIndex--;
+        currentUIKillIndex--;
     }
     
     public void SetRank(int playerIndex, int rank, string name, int amount)
