@@ -6,7 +6,7 @@ using UnityEngine.UI;
 public class UINumericChange : MonoBehaviour
 {
     Text textField;
-    Coroutine ShowTotalScore;
+    Coroutine showScoreCo;
     private void Awake()
     {
         textField = GetComponent<Text>();
@@ -27,11 +27,11 @@ public class UINumericChange : MonoBehaviour
             return;
         }
 
-        if (ShowTotalScore != null)
+        if (showScoreCo != null)
         {
-            StopCoroutine(ShowTotalScore);
+            StopCoroutine(showScoreCo);
         }
-        ShowTotalScore = StartCoroutine(ShowScore(current, number));
+        showScoreCo = StartCoroutine(ShowScore(current, number));
     }
 
     IEnumerator ShowScore(int current, int number)
