@@ -83,27 +83,27 @@ public class UIUserLv : MonoBehaviour
         float checkTime = MonoBehaviourSingleton<TimeManager>.instance.GetScaledGameTime();
         float waitTime = 0f;
         float time = 2f;
-        float add = (float)addExp / time;
+        float add = addExp / time;
         int prevExp = Singleton<TableManager>.instance.GetGradeExp(prevGrade);
         float get = startExp - prevExp;
         int need = needExp - prevExp;
         expText.text = ((int)get).ToString() + "/" + need.ToString();
-        expGauge.fillAmount = (float)get / need;
+        expGauge.fillAmount = get / need;
         int index = (prevGrade - 1) / 5;
 
         while (true)
         {
             yield return new WaitForSeconds(0.016666f);
 
-            float realTime = MonoBehaviourSingleton<TimeManager>.instance.GetScaledGameTime();
-            float gap = realTime - checkTime;
-            checkTime = realTime;
+            float currentTime = MonoBehaviourSingleton<TimeManager>.instance.GetScaledGameTime();
+            float gap = currentTime - checkTime;
+            checkTime = currentTime;
 
             waitTime += gap;
 
             get += add * gap;
             expText.text = ((int)get).ToString() + "/" + need.ToString();
-            expGauge.fillAmount = (float)get / need;
+            expGauge.fillAmount = get / need;
 
             if (get >= need)
             {
@@ -150,7 +150,7 @@ public class UIUserLv : MonoBehaviour
             get = Immortal<UserDataManager>.instance.GetExp() - prevExp;
             need = needExp - prevExp;
             expText.text = ((int)get).ToString() + "/" + need.ToString();
-            expGauge.fillAmount = (float)get / need;
+            expGauge.fillAmount = get / need;
         }
 
         yield return new WaitForSeconds(0.5f);
