@@ -126,15 +126,15 @@ public class UIScrollItem_Character : MonoBehaviour
 
     public void SetFreeRaminTimeInfo()
     {
-        CharacterPlayUseInfo info = MonoBehaviourSingleton<GamePlayManager>.instance.UpdateCharacterUseInfo(this.info.No);
-        if (info != null)
+        CharacterPlayUseInfo useInfo = MonoBehaviourSingleton<GamePlayManager>.instance.UpdateCharacterUseInfo(this.info.No);
+        if (useInfo != null)
         {
             name.gameObject.SetActive(false);
             remainTime.gameObject.SetActive(true);
-            if (info.lastUseTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime() > 0)
+            if (useInfo.lastUseTime - MonoBehaviourSingleton<TimeManager>.instance.GetCurrentTime() > 0)
             {
                 isSelectable = false;
-                StartCoroutine(StartWait(info.lastUseTime));
+                StartCoroutine(StartWait(useInfo.lastUseTime));
             }
             else
             {
