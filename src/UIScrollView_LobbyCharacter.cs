@@ -55,32 +55,32 @@ public class UIScrollView_LobbyCharacter : MonoBehaviour
         }
         itemList.Clear();
 
-        List<int> characterInfoList = new List<int>();
+        List<int> characterNoList = new List<int>();
 
         var enumerator = Singleton<TableManager>.instance.CharacterList.GetEnumerator();
         while (enumerator.MoveNext())
         {
             if (Immortal<UserDataManager>.instance.GetCharacterInfo(enumerator.Current.Key) != null)
             {
-                characterInfoList.Add(enumerator.Current.Key);
+                characterNoList.Add(enumerator.Current.Key);
             }
             else
             {
                 if (Immortal<UserDataManager>.instance.GetFreeCharacterList(enumerator.Current.Key) != null)
-                    characterInfoList.Add(enumerator.Current.Key);
+                    characterNoList.Add(enumerator.Current.Key);
             }
         }
 
-        for( int i=0; i<characterInfoList.Count; i++ )
+        for( int i=0; i<characterNoList.Count; i++ )
         {
-            GameObject obj = Instantiate(item);
-            obj.transform.SetParent(contentsParent.transform);
-            obj.transform.localPosition = Vector3.zero;
-            obj.transform.localScale = Vector3.one;
-            obj.SetActive(true);
-            obj.GetComponent<UIScrollItem_LobbyCharacter>().SetInfo(characterInfoList[i]);
+            GameObject copy = Instantiate(item);
+            copy.transform.SetParent(contentsParent.transform);
+            copy.transform.localPosition = Vector3.zero;
+            copy.transform.localScale = Vector3.one;
+            copy.SetActive(true);
+            copy.GetComponent<UIScrollItem_LobbyCharacter>().SetInfo(characterNoList[i]);
 
-            itemList.Add(obj.GetComponent<UIScrollItem_LobbyCharacter>());
+            itemList.Add(copy.GetComponent<UIScrollItem_LobbyCharacter>());
         }
     }
 }
