@@ -83,16 +83,16 @@ public class UIPopupCharacterSelect : UIPopup
 		// Each call adds another full set of items to both lists.
 		foreach(KeyValuePair<int, TableCharacterInfo> Character in Singleton<TableManager>.instance.CharacterList)
 		{
-			GameObject temp = GameObject.Instantiate(item) as GameObject;
-			temp.transform.SetParent(contentsParent.transform);
-			temp.transform.localPosition = Vector3.zero;
-			temp.transform.localScale = Vector3.one;
+			GameObject copy = GameObject.Instantiate(item) as GameObject;
+			copy.transform.SetParent(contentsParent.transform);
+			copy.transform.localPosition = Vector3.zero;
+			copy.transform.localScale = Vector3.one;
 
-			temp.GetComponent<UIScrollItem_Character>().InitItem(index++, Character.Value);					
-			temp.SetActive(true);
+			copy.GetComponent<UIScrollItem_Character>().InitItem(index++, Character.Value);					
+			copy.SetActive(true);
 
-			itemList.Add(temp.GetComponent<UIScrollItem_Character>());
-			itemListSort.Add(temp.GetComponent<UIScrollItem_Character>());
+			itemList.Add(copy.GetComponent<UIScrollItem_Character>());
+			itemListSort.Add(copy.GetComponent<UIScrollItem_Character>());
 		}
 	}
 
