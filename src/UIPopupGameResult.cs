@@ -215,9 +215,7 @@ public class UIPopupGameResult : UIPopup
 		createCharacter.transform.localScale = new Vector3(150, 150, 1);
 		createCharacter.SetActive(true);
 
-		CharacterAnimation ch =createCharacter.GetComponent<CharacterAnimation>();
-
-		ch.Play (0, 1f);
+		createCharacter.GetComponent<CharacterAnimation>().Play (0, 1f);
 
 		Renderer[] renders = createCharacter.GetComponentsInChildren<Renderer>();
 		foreach(Renderer render in renders)
