@@ -22,6 +22,6 @@ public class UIPopup_Rate : UIPopup
 		Application.OpenURL(String.Format("https://play.google.com/store/apps/details?id={0}", Application.identifier));
 		OnClosePopup ();
 
-		Immortal<UserDataManager>.instance.SetReviewState (1);
+		Immortal<UserDataManager>.instance.SetReviewState ((int)ReviewState.Reviewed);
 	}
 }
