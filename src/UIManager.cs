@@ -128,13 +128,13 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
         base.Awake();
         for (int i = 0; i < 30; i++)
         {
-            GameObject hp = Instantiate(HP_UI.gameObject) as GameObject;
+            GameObject hp = Instantiate(HP_UI.gameObject);
             hp.transform.SetParent(HP_Base.transform);
             hp.transform.localScale = HP_Base.transform.localScale;
             hp.SetActive(false);
             HPUIList.Add(hp.GetComponent<UIHPInfo>());
 
-            GameObject hpText = Instantiate(HP_UIText.gameObject) as GameObject;
+            GameObject hpText = Instantiate(HP_UIText.gameObject);
             hpText.transform.SetParent(HP_BaseText.transform);
             hpText.transform.localScale = HP_BaseText.transform.localScale;
             hpText.SetActive(false);
@@ -143,13 +143,13 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
         for (int i = 0; i < 30; i++)
         {
-            GameObject indicator = Instantiate(Gem_Indicator.gameObject) as GameObject;
+            GameObject indicator = Instantiate(Gem_Indicator.gameObject);
             indicator.transform.SetParent(Indicator_Base.transform);
             indicator.transform.localScale = Indicator_Base.transform.localScale;
             indicator.SetActive(false);
             IndicatorList.Add(indicator.GetComponent<UIIndicator>());
 
-            GameObject indicatorText = Instantiate(Gem_IndicatorText.gameObject) as GameObject;
+            GameObject indicatorText = Instantiate(Gem_IndicatorText.gameObject);
             indicatorText.transform.SetParent(Indicator_BaseText.transform);
             indicatorText.transform.localScale = Indicator_BaseText.transform.localScale;
             indicatorText.SetActive(false);
@@ -158,7 +158,7 @@ public class UIManager : MonoBehaviourSingleton<UIManager>
 
         for (int i = 0; i < 10; i++)
         {
-            GameObject kill = Instantiate(kill_Info.gameObject) as GameObject;
+            GameObject kill = Instantiate(kill_Info.gameObject);
             kill.transform.SetParent(killInfo_Base.transform);
             kill.transform.localScale = killInfo_Base.transform.localScale;
             kill.SetActive(false);

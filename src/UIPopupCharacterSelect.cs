@@ -83,7 +83,7 @@ public class UIPopupCharacterSelect : UIPopup
 		// Each call adds another full set of items to both lists.
 		foreach(KeyValuePair<int, TableCharacterInfo> Character in Singleton<TableManager>.instance.CharacterList)
 		{
-			GameObject copy = GameObject.Instantiate(item) as GameObject;
+			GameObject copy = GameObject.Instantiate(item);
 			copy.transform.SetParent(contentsParent.transform);
 			copy.transform.localPosition = Vector3.zero;
 			copy.transform.localScale = Vector3.one;
@@ -262,7 +262,7 @@ public class UIPopupCharacterSelect : UIPopup
 	void SetCharacter(int characterNo)
 	{
 		// GetList is zero-based, so character number 1 uses element 0.
-		createCharacter = GameObject.Instantiate (MonoBehaviourSingleton<CharacterList>.instance.GetList [characterNo - 1]) as GameObject;
+		createCharacter = GameObject.Instantiate (MonoBehaviourSingleton<CharacterList>.instance.GetList [characterNo - 1]);
 		createCharacter.transform.parent = characterPos.transform;
 		createCharacter.transform.localPosition = Vector3.zero;
 		// The preview is turned 180 degrees about Y and scaled up by 150 on X and Y to fit the UI

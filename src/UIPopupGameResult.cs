@@ -92,7 +92,7 @@ public class UIPopupGameResult : UIPopup
 		// Rows are added on every call, so calling this again appends a further set of rows.
 		for (int i = 0; i < MonoBehaviourSingleton<GamePlayConfig>.instance.GetGamePlayerNum; i++) {
 
-			GameObject copy = GameObject.Instantiate (item) as GameObject;
+			GameObject copy = GameObject.Instantiate (item);
 			copy.transform.SetParent (contentsParent.transform);
 			copy.transform.localPosition = Vector3.zero;
 			copy.transform.localScale = Vector3.one;
@@ -208,7 +208,7 @@ public class UIPopupGameResult : UIPopup
 	void SetCharacter(int characterNo)
 	{
 		// Character numbers are 1-based, so number 1 maps to GetList[0].
-		createCharacter = GameObject.Instantiate(MonoBehaviourSingleton<CharacterList>.instance.GetList[characterNo - 1]) as GameObject;
+		createCharacter = GameObject.Instantiate(MonoBehaviourSingleton<CharacterList>.instance.GetList[characterNo - 1]);
 		createCharacter.transform.parent = characterPos.transform;
 		createCharacter.transform.localPosition = Vector3.zero;
 		createCharacter.transform.localRotation = Quaternion.Euler(new Vector3(0, -180, 0));
@@ -373,7 +373,7 @@ public class UIPopupGameResult : UIPopup
 		GameObject Copy;
 
 		// プレファブ作成
-		Copy = GameObject.Instantiate (item) as GameObject;
+		Copy = GameObject.Instantiate (item);
 		// The clone is parented to the popup's parent rather than to the popup, so it is not
 		// placed inside the popup's own hierarchy.
 		Copy.transform.SetParent (this.gameObject.transform.parent);
