@@ -71,7 +71,7 @@ public class UIScrollItem_Character : MonoBehaviour
         }
         else
         {
-            if (Immortal<UserDataManager>.instance.GetFreeCharacterList(info.No) != null)
+            if (Immortal<UserDataManager>.instance.GetFreeCharacterInfo(info.No) != null)
             {
                 isFree = true;
                 free.SetActive(true);

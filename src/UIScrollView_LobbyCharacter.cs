@@ -66,7 +66,7 @@ public class UIScrollView_LobbyCharacter : MonoBehaviour
             }
             else
             {
-                if (Immortal<UserDataManager>.instance.GetFreeCharacterList(enumerator.Current.Key) != null)
+                if (Immortal<UserDataManager>.instance.GetFreeCharacterInfo(enumerator.Current.Key) != null)
                     characterNoList.Add(enumerator.Current.Key);
             }
         }

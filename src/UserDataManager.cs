@@ -324,7 +324,7 @@ public class UserDataManager : Immortal<UserDataManager>
         }
     }
 
-    public UserFreeCharacterInfo GetFreeCharacterList(int characterNo)
+    public UserFreeCharacterInfo GetFreeCharacterInfo(int characterNo)
     {
         for (int i = 0; i < userData.freeCharacterList.Count; i++)
         {

@@ -24,7 +24,7 @@ public class LaunchTests : GameTest
         // No rank server: the rank requests fail and the game goes on.
         Assert.Contains("MyRankText: \"NoRank\"", screen);
         UserDataManager user = Immortal<UserDataManager>.instance;
-        string[] free = Enumerable.Range(1, Scene.Characters).Where(n => user.GetFreeCharacterList(n) != null).Select(n => "Character" + n + "(Clone)").ToArray();
+        string[] free = Enumerable.Range(1, Scene.Characters).Where(n => user.GetFreeCharacterInfo(n) != null).Select(n => "Character" + n + "(Clone)").ToArray();
         Assert.Equal(3, free.Length);
         Assert.Equal(free, Lobby());
         // The banner arrives from the ads SDK on a later frame and is shown.

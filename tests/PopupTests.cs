@@ -51,7 +51,7 @@ public class PopupTests : GameTest
         StartGame();
         Run("press UIManager OnShop");
         // The first selectable character is selected on opening: a free one the new player does not own.
-        int no = Enumerable.Range(1, 6).First(n => User.GetFreeCharacterList(n) != null);
+        int no = Enumerable.Range(1, 6).First(n => User.GetFreeCharacterInfo(n) != null);
         int price = Singleton<TableManager>.instance.GetCharacterInfo(no).Price;
         Assert.Contains("buttonBuyDisableText: \"" + price + "\"", Show("Pop_CharacterSelect/buttonBuyDisable"));
         Run("press Pop_CharacterSelect OnBuy");
