@@ -42,6 +42,12 @@ public class MatchTests : GameTest
         return string.Join("|", lines.Skip(first == null ? 0 : Array.IndexOf(lines, first)).Take(count));
     }
 
+    // The shown select pop-up's item of that character.
+    static UIScrollItem_Character ShopItem(int characterNo)
+    {
+        return Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UIScrollItem_Character>()).Single(i => i.GetCharacterNo() == characterNo);
+    }
+
     static GameObject DropGem(Vector3 at)
     {
         GameObject gem = UnityEngine.Object.Instantiate(Play.DropItem);
@@ -190,7 +196,7 @@ public class MatchTests : GameTest
         StartGame();
         Immortal<UserDataManager>.instance.AddNewCharacter(3);
         Run("press UIManager OnGameStart");
-        Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UIScrollItem_Character>()).Single(i => i.GetCharacterNo() == 3).OnSelect();
+        ShopItem(3).OnSelect();
         Pick();
         Still();
         PlayCharacter ninja = Me, target = Player(1);
@@ -262,7 +268,7 @@ public class MatchTests : GameTest
         int lost = Me.GetCharacterInfo.characterNo;
         Me.Attacked(1, 1000f);
         Engine.Run(3.1f);
-        UIScrollItem_Character item = Engine.Objects.Where(o => o.activeInHierarchy).SelectMany(o => o.GetComponents<UIScrollItem_Character>()).Single(i => i.GetCharacterNo() == lost);
+        UIScrollItem_Character item = ShopItem(lost);
         Assert.False(item.IsSelectable());
         // 30 s on the real clock from the knock-out, counted down on game time from the pop-up, 1.1 s ago.
         Assert.Matches("remainTime: \"00:00:2[78]\"", Program.Show(item.transform));
